@@ -672,7 +672,7 @@ public partial class LobbyPage : App.Page
 
         System.Action<eCoolTime, UICandyShopItem> refresh = (eCoolTime coolType, UICandyShopItem item) =>
         {
-            if (this.App.TimeErrorCode != eTimeError.NONE)
+            if (this.App.TimeErrorCode != eErrorTime.None)
             {
                 item.BuyButton.enabled = false;
                 item.BuyButton.image.color = Color.gray;
@@ -863,12 +863,12 @@ public partial class LobbyPage : App.Page
             this.bind.RewardNoticeIcon.SetActive(true);
     }
 
-    private bool changeGold(long _gold, bool _playSound = true, bool _splash = true)
+    private bool changeGold(long _gold, bool _playSound = true, bool _splash = true, bool save = true)
     {
         // Captured before the change so the counter animation starts from the old amount. A
         // coroutine that is already running ignores it and keeps rolling toward the newest value.
         this.startGold = this.up.Gold.Value;
-        if (this.App.ChangeGold(_gold, _playSound, _splash) == false)
+        if (this.App.ChangeGold(_gold, _playSound, _splash, save) == false)
             return false;
 
         // Only one counter coroutine runs at a time; the flag is set and cleared inside
@@ -920,9 +920,9 @@ public partial class LobbyPage : App.Page
     {
         this.changeGem(count, _playSound, _splash);
     }
-    private bool changeGem(long _gem, bool _playSound = true, bool _splash = true)
+    private bool changeGem(long _gem, bool _playSound = true, bool _splash = true, bool save = true)
     {
-        if (this.App.ChangeGem(_gem, _playSound, _splash) == false)
+        if (this.App.ChangeGem(_gem, _playSound, _splash, save) == false)
             return false;
 
         // Candy text is updated at once, with no counter animation. Only gains raise onAddMoney.

@@ -5,8 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using System.Linq;
-using App;
-public partial class LobbyPage : Page
+public partial class LobbyPage : App.Page
 {
 	#region Zombie
 

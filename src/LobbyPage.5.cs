@@ -16,6 +16,8 @@ public partial class LobbyPage : App.Page
     static bool isInventionAllMax = true;
 
     static Queue<Action> accountLevelUpQueue = new Queue<Action>();
+    Action backButton;
+    Vector3 gpgsViewportOffset;
     #endregion
 
     #region METHOD
@@ -449,15 +451,14 @@ public partial class LobbyPage : App.Page
         // again, so every click is handled.
         Observable.Repeat(Observable.First(bind.ToBattleButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            // The lobby is recorded as closed before going to battle. The auto-page buttons below
-            // do the same.
+            // The lobby is recorded as closed before going to battle.
             recordClosedLobby();
-            App.GotoPage<StartDashPage>();
+            isStageSelectUIOpen(_);
         });
 
         Observable.Repeat(Observable.First(bind.ShowdownButton.Button.OnClickAsObservable())).Subscribe(_ =>
         {
-            App.GotoPage<ShowdownPage>();
+            isShowdownWindowOpen(_);
         });
 
         App.NewbieStartTransform = bind.NewbieStartDummy;
@@ -477,7 +478,7 @@ public partial class LobbyPage : App.Page
             // Entry is allowed only while the zombie count is strictly below the inventory
             // maximum.
             if (up.ZombieList.Count < App.GameData.MaxZombieInvenCount)
-                App.GotoPage<NewbieZombieCreatePage>();
+                OnClick_NewbieButton(_);
             else
             {
                 App.ShowSplash(App.Lang.Indexing(eText.MaxInventoryZombieNoti));
@@ -494,7 +495,7 @@ public partial class LobbyPage : App.Page
                 bind.RewardsButtonAlarmIcon.gameObject.SetActive(false);
             }
 
-            App.GotoPage<RewardsPage>();
+            isRewardsParentOpen(_);
         });
 
         Observable.Repeat(Observable.First(bind.AchieveButton.OnClickAsObservable())).Subscribe(_ =>
@@ -505,30 +506,27 @@ public partial class LobbyPage : App.Page
                 return;
             }
 
-            App.GotoPage<AchievePage>();
+            isAchieveUIOpen(_);
         });
 
         Observable.Repeat(Observable.First(bind.LibraryZombieButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            App.GotoPage<LibraryPage>();
+            isLibraryZombieUIOpen(_);
         });
 
         Observable.Repeat(Observable.First(bind.LibraryMonsterButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            App.GotoPage<LibraryPage>(new LibraryPage.GoArg() { IsMonster = true });
+            isLibraryMonsterUIOpen(_);
         });
 
         Observable.Repeat(Observable.First(bind.CandyShopButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            bind.CandyShopUI.gameObject.SetActive(true);
-            bind.CandyShopUI.ItemRefresh(false);
+            isCandyShopUIOpen(_);
         });
 
         bind.GPGSGroup.gameObject.SetActive(false);
 
-        bool gpgsBttnOpen = false;
-
-        Vector3 gpgsViewportOffset = bind.GPGSGroup.content.localPosition;
+        gpgsViewportOffset = bind.GPGSGroup.content.localPosition;
         gpgsViewportOffset.y = 100;
         bind.GPGSGroup.content.localPosition = gpgsViewportOffset;
 
@@ -536,50 +534,31 @@ public partial class LobbyPage : App.Page
         gsBttn.image.color = gsBttn.colors.normalColor;
         Observable.Repeat(Observable.First(gsBttn.OnClickAsObservable())).Subscribe(_ =>
         {
-            App.GameServices.instance.Login(new ServicesPlatform[] { ServicesPlatform.Apple }, (platform, result) =>
-            {
-                var success = result == Services_Result.Success;
-                Debug.Log("Login result : " + result);
-                var ids = App.GameServices.instance.GetPlatformIDs();
-                Debug.Log("login GPGS : " + ids.Contains(ServicesPlatform.GPGS) + "  Apple : " + ids.Contains(ServicesPlatform.Apple));
-                 if (!(UnityEngine.Application.platform == RuntimePlatform.OSXEditor || UnityEngine.Application.platform == RuntimePlatform.IPhonePlayer))
-                 {
-                    GpgsAccountPage.GoArg note = new GpgsAccountPage.GoArg() { FromLobby = true, LoginSuccess = success, IsAppleId = true};
-                    // The counter is checked before it is raised. Starting from 0, the page opens
-                    // six times (at 0 through 5).
-                    if(App.UserProperty.ConnectIosNoticeCount <= 5)
-                    {
-                        App.UserProperty.ConnectIosNoticeCount += 1;
-                        App.GotoPage<GpgsAccountPage>(note);
-                    }
-
-                 }
-                
-            });
+            OnClick_GPGSBttn(_);
         });
 
         Observable.Repeat(Observable.First(bind.LeaderboardButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            onLeaderboardButton();
+            OnClick_Leaderboard(_);
         });
 
         Observable.Repeat(Observable.First(bind.AchivementButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            onAchivementButton();
+            OnClick_Achievement(_);
         });
 
         Observable.Repeat(Observable.First(bind.MoreGames.OnClickAsObservable())).Subscribe(_ =>
         {
-            onMoreGamesButton();
+            OnClick_MoreGames(_);
         });
 
         Observable.Repeat(Observable.First(bind.ConfigButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            onConfigButton();
+            isOptionUIOpen(_);
         });
 
-        // Does nothing once auto production has a level. The click handler below opens the auto
-        // page in that case instead.
+        // Does nothing once auto production has a level. The click handler below toggles its
+        // pause in that case instead.
         Action autoProductBttn = () =>
         {
             if (App.UserProperty.ProductLevelDic[eProductFirmType.AutoProductTime] > 0)
@@ -611,18 +590,11 @@ public partial class LobbyPage : App.Page
             }
         };
 
-        // Also runs once during binding, not only on click.
-        autoProductBttn();
-
         Observable.Repeat(Observable.First(bind.AutoProductBttn.OnClickAsObservable())).Subscribe(_ =>
         {
             if (App.UserProperty.ProductLevelDic[eProductFirmType.AutoProductTime] > 0)
             {
-                recordClosedLobby();
-                App.GotoPage<AUTO_PRODUCE_UI>(new AUTO_PRODUCE_UI.GoArg()
-                {
-                    Target = eProductFirmType.AutoProductTime
-                });
+                OnClick_AutoProductSlider(_);
             }
             else
             {
@@ -649,17 +621,11 @@ public partial class LobbyPage : App.Page
             });
         };
 
-        autoCompBttn();
-
         Observable.Repeat(Observable.First(bind.AutoCompositeBttn.OnClickAsObservable())).Subscribe(_ =>
         {
             if (App.UserProperty.ProductLevelDic[eProductFirmType.AutoCompositeTime] > 0)
             {
-                recordClosedLobby();
-                App.GotoPage<AUTO_PRODUCE_UI>(new AUTO_PRODUCE_UI.GoArg()
-                {
-                    Target = eProductFirmType.AutoCompositeTime
-                });
+                OnClick_AutoCompositeSlider(_);
             }
             else
             {
@@ -669,56 +635,50 @@ public partial class LobbyPage : App.Page
 
         Observable.Repeat(Observable.First(bind.QuestButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            bind.QuestUI.gameObject.SetActive(true);
+            isQuestUIOpen(_);
         });
 
         Observable.Repeat(Observable.First(bind.ResearchButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            bind.SubResearchButtonParent.SetActive(true);
+            isChampResearchMode(_);
         });
 
         // The firming, rewards and candy back buttons all close the same research sub-button
         // group.
-        Action backButton = () =>
+        backButton = () =>
         {
             bind.SubResearchButtonParent.SetActive(false);
+            popBackKeyForCleanStack();
         };
 
         Observable.Repeat(Observable.First(bind.FirmingBackButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            backButton();
+            OnClick_BackButton(_);
         });
 
         Observable.Repeat(Observable.First(bind.RewardsBackButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            backButton();
+            OnClick_RewardsBackButton(_);
         });
 
         Observable.Repeat(Observable.First(bind.CandyBackButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            backButton();
+            OnClick_PopupBackButton(_);
         });
 
         Observable.Repeat(Observable.First(bind.FirmingZombieButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            // The equip list is refreshed before the selector is shown.
-            bind.CreateSelector.Yonggang.UpdateEquipList();
-            bind.CreateSelector.gameObject.SetActive(true);
-            bind.CreateSelector.isNewZombieCreate = false;
+            isFirmingZombieUIOpen(_);
         });
 
         Observable.Repeat(Observable.First(bind.FirmingBattleButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            firmingUIClear();
-            bind.FirmingZombieUI.SetActive(false);
-            bind.FirmingBattleUI.SetActive(true);
+            isFirmingBattleUIOpen(_);
         });
 
         Observable.Repeat(Observable.First(bind.FirmingProductButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            firmingUIClear();
-            bind.FirmingZombieUI.SetActive(false);
-            bind.FirmingProductUI.SetActive(true);
+            isFirmingProductUIOpen(_);
         });
 
         Observable.Repeat(Observable.First(bind.InventionButton.OnClickAsObservable())).Subscribe(_ =>
@@ -727,7 +687,7 @@ public partial class LobbyPage : App.Page
             // The panel opens only when the static flag is false. The flag starts true, so the
             // notice shows until something clears it.
             if (!isInventionAllMax)
-                bind.InventionUI.gameObject.SetActive(true);
+                isInventionUIOpen(_);
             else
             {
                 App.ShowSplash(App.Lang.Indexing(eText.InventionMaxNoti));
@@ -742,17 +702,18 @@ public partial class LobbyPage : App.Page
                 return;
             }
 
-            bind.DispatchUI.gameObject.SetActive(true);
+            OnClick_ConfirmDispatch(_);
         });
 
         Observable.Repeat(Observable.First(bind.DispatchBackButton.OnClickAsObservable())).Subscribe(_ =>
         {
-            bind.DispatchUI.gameObject.SetActive(false);
+            OnClick_DispatchBackButton(_);
         });
 
         Observable.Repeat(Observable.First(bind.ReportButton.OnClickAsObservable())).Subscribe(_ =>
         {
             bind.ReportUI.gameObject.SetActive(true);
+            OpenDiaryPopup(_);
         });
 
         Observable.Repeat(Observable.First(bind.VerScrollGuide.OnClickAsObservable())).Subscribe(_ =>
@@ -763,6 +724,7 @@ public partial class LobbyPage : App.Page
         Observable.Repeat(Observable.First(bind.StandLineButton.OnClickAsObservable())).Subscribe(_ =>
         {
             App.VerticalScroller.ScrollVertical(472);
+            OnClick_StandInLineButton(_);
         });
 
         bind.ShowSpecialEvent.gameObject.SetActive(false);

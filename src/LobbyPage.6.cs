@@ -3,10 +3,8 @@ using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using UniRx;
-using App;
-using Quest;
 
-public partial class LobbyPage : Page
+public partial class LobbyPage : App.Page
 {
     // StageSelect UI Open Event
     protected void isStageSelectUIOpen(Unit _)
@@ -245,7 +243,7 @@ public partial class LobbyPage : Page
             App.RequestWaitBackkey++;
             App.Blocker.SetActive(true);
             // ChangeGem must be assigned before Initialize runs.
-            bind.LibraryZombieUI.ChangeGem = changeGem;
+            bind.LibraryZombieUI.ChangeGem = (gem, playSound, splash) => changeGem(gem, playSound, splash);
             // FromMicroCoroutine runs on UniRx's micro-coroutine loop, which supports only yield
             // return null. The monster library uses a regular coroutine instead.
             var canceler = Observable.FromMicroCoroutine(bind.LibraryZombieUI.Initialize)
@@ -280,7 +278,7 @@ public partial class LobbyPage : Page
 
             App.RequestWaitBackkey++;
             App.Blocker.SetActive(true);
-            bind.LibraryMonsterUI.ChangeGold = changeGold;
+            bind.LibraryMonsterUI.ChangeGold = (gold, playSound, splash) => changeGold(gold, playSound, splash);
             var canceler = Observable.FromCoroutine(bind.LibraryMonsterUI.Initialize).Subscribe(end =>
             {
                 App.Blocker.SetActive(false);
@@ -330,7 +328,7 @@ public partial class LobbyPage : Page
         gpgsBttnOpen = !gpgsBttnOpen;
         if (gpgsBttnOpen)
         {
-            gsBttn.image.color = gsBttn.colors.disabledColor;
+            bind.GameServiceButton.image.color = bind.GameServiceButton.colors.disabledColor;
             bind.GPGSGroup.enabled = true;
             bind.GPGSGroup.gameObject.SetActive(true);
 
@@ -350,7 +348,7 @@ public partial class LobbyPage : Page
         }
         else
         {
-            gsBttn.image.color = gsBttn.colors.normalColor;
+            bind.GameServiceButton.image.color = bind.GameServiceButton.colors.normalColor;
             bind.GPGSGroup.gameObject.SetActive(false);
             // Restoring the offset lets the slide-in play again on the next open.
             bind.GPGSGroup.content.localPosition = gpgsViewportOffset;
@@ -448,9 +446,9 @@ public partial class LobbyPage : Page
 
     protected void OnClick_AutoProductSlider(Unit _)
     {
-        // The flag is flipped before autoProductBttn runs, so that method sees the new state.
+        // The flag is flipped before the colour refresh runs, so that method sees the new state.
         up.PauseAutoProduct = !up.PauseAutoProduct;
-        autoProductBttn();
+        autoProductSliderColorRefresh();
     }
 
     // 자동 합성 슬라이더 색 갱신
@@ -472,7 +470,7 @@ public partial class LobbyPage : Page
     protected void OnClick_AutoCompositeSlider(Unit _)
     {
         up.PauseAutoComposite = !up.PauseAutoComposite;
-        autoCompBttn();
+        autoCompositeSliderColorRefresh();
     }
 
     protected void isQuestUIOpen(Unit _)

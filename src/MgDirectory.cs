@@ -17,7 +17,7 @@ public class MgDirectory
 
 	public void Initialize()
 	{
-		
+		Directory.CreateDirectory(DATA_ROOT_PATH);
 	}
 
 	// 경로 조합함수

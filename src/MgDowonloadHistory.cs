@@ -132,7 +132,7 @@ public class MgDowonloadHistory
 		}
 
 		// 필요한 데이터 지운 이후 업데이트
-		UpdateHistory();
+		m_kApp.StartCoroutine(UpdateHistory());
 	}
 
 	// @brief : 삭제해줘야하는 히스토리 데이터 리턴

@@ -60,12 +60,17 @@ public class MgPatcher
 
 		EMgPatcherResult a_eResult = Receive(a_kRequest);
 		SendResult(a_eResult, m_kPatch);
+		// 실패(목록 없음 포함)도 리스너에게 알려 타이틀이 계속 진행되게 함
+		if (a_eResult != EMgPatcherResult.SUCCESS)
+		{
+			m_iPatchListner.OnPatchCompleted(a_eResult);
+		}
 	}
 
 	private EMgPatcherResult Receive(UnityWebRequest kRequest)
 	{
 		// bool형태를 enum형태로 캐스팅해서 사용
-		EMgPatcherResult eResult = kRequest.isDone ? EMgPatcherResult.SUCCESS : EMgPatcherResult.ERROR;
+		EMgPatcherResult eResult = !kRequest.isError ? EMgPatcherResult.SUCCESS : EMgPatcherResult.ERROR;
 		if (eResult == EMgPatcherResult.SUCCESS)
 		{
 			Dictionary<string, object> kPatchDatas = (Dictionary<string, object>)Json.Deserialize(kRequest.downloadHandler.text);

@@ -44,6 +44,15 @@ public class UIVerticalScroller : MonoBehaviour {
 		mainCamera.transform.position = defaultCameraPos;
 	}
 	// -------------------------------------------------------------------------------------
+	/// <summary>
+	/// Moves the camera to y drag pixels above the lowest scroll position, within the scroll range.
+	/// </summary>
+	public void ScrollVertical(float y) {
+		Vector3 newPos = mainCamera.transform.position;
+		newPos.y = Mathf.Min(scrollLimit[1], Mathf.Max(scrollLimit[0], scrollLimit[0] + y*0.0105f));
+		mainCamera.transform.position = newPos;
+	}
+	// -------------------------------------------------------------------------------------
 	// unity event function
 	// -------------------------------------------------------------------------------------
 	void Start () {

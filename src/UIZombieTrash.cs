@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 /// <summary>
 /// Drop target that deletes the picked creature after a confirmation popup.
 /// </summary>
+[RequireComponent(typeof(EventTrigger))]
 public class UIZombieTrash : MonoBehaviour {
 	// ------------------------ Inspector Section --------------------------------- //
 	public GameObject TouchOverFX;

@@ -1,0 +1,7 @@
+/// <summary>
+/// The moment an interstitial ad is requested at (App.RequestInterstitialAD).
+/// </summary>
+public enum Intermezzo
+{
+    EnterResearch
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Gems to reroll a trait at one grade (level / 100).
+/// </summary>
+public class TraitGemCostDB
+{
+    public int GemCost;
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// A creature type's values at one level.
+/// </summary>
+public class ZombieLevelDB
+{
+    /// <summary>
+    /// Gold to rise from this level to the next.
+    /// </summary>
+    public long LevelUpCost;
+    public float AttackPower;
+    public int AttackCount;
+}

@@ -1,0 +1,35 @@
+// Stand-in for UniRx.Unit: the value of a notification that carries none.
+using System;
+
+namespace UniRx
+{
+	[Serializable]
+	public struct Unit : IEquatable<Unit>
+	{
+		public static readonly Unit Default = new Unit();
+
+		public bool Equals(Unit other) {
+			return true;
+		}
+
+		public override bool Equals(object obj) {
+			return obj is Unit;
+		}
+
+		public override int GetHashCode() {
+			return 0;
+		}
+
+		public static bool operator ==(Unit first, Unit second) {
+			return true;
+		}
+
+		public static bool operator !=(Unit first, Unit second) {
+			return false;
+		}
+
+		public override string ToString() {
+			return "()";
+		}
+	}
+}

@@ -1,0 +1,45 @@
+// Stand-in for UnityEngine's inspector attributes and TextAnchor: [SerializeField] marks a private field
+// serialized (the blank filler and Instantiate honour it); [Space] only spaces the inspector;
+// [RequireComponent] adds the named component first when its class is added.
+using System;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public readonly Type m_Type0;
+
+		public RequireComponent(Type requiredComponent) {
+			this.m_Type0 = requiredComponent;
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public class SpaceAttribute : Attribute
+	{
+		public readonly float height;
+
+		public SpaceAttribute(float height) {
+			this.height = height;
+		}
+	}
+
+	public enum TextAnchor
+	{
+		UpperLeft = 0,
+		UpperCenter = 1,
+		UpperRight = 2,
+		MiddleLeft = 3,
+		MiddleCenter = 4,
+		MiddleRight = 5,
+		LowerLeft = 6,
+		LowerCenter = 7,
+		LowerRight = 8
+	}
+}

@@ -1,0 +1,52 @@
+// Stand-in for UnityEngine.Events: UnityEvent with runtime listeners. Invoke calls the listeners
+// present when it starts, so one added by a listener waits for the next Invoke.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	public abstract class UnityEventBase
+	{
+		internal readonly List<Delegate> listeners = new List<Delegate>();
+
+		public void RemoveAllListeners() {
+			listeners.Clear();
+		}
+	}
+
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) {
+			listeners.Add(call);
+		}
+
+		public void RemoveListener(UnityAction call) {
+			listeners.Remove(call);
+		}
+
+		public void Invoke() {
+			foreach (Delegate listener in listeners.ToArray())
+				((UnityAction)listener)();
+		}
+	}
+
+	public abstract class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) {
+			listeners.Add(call);
+		}
+
+		public void RemoveListener(UnityAction<T0> call) {
+			listeners.Remove(call);
+		}
+
+		public void Invoke(T0 arg0) {
+			foreach (Delegate listener in listeners.ToArray())
+				((UnityAction<T0>)listener)(arg0);
+		}
+	}
+}

@@ -1,0 +1,119 @@
+// Stand-in for UnityEngine.UI's Selectable, Button, Toggle and Slider. A blank Button carries an Image
+// on its own object, as one made in the editor does; Player.Click invokes onClick.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public struct ColorBlock
+	{
+		public Color normalColor { get; set; }
+		public Color disabledColor { get; set; }
+
+		// Unity's defaults.
+		internal static ColorBlock defaultColorBlock {
+			get {
+				ColorBlock block = new ColorBlock();
+				block.normalColor = Color.white;
+				block.disabledColor = new Color(0.78431f, 0.78431f, 0.78431f, 0.5f);
+				return block;
+			}
+		}
+	}
+
+	public class Selectable : UIBehaviour
+	{
+		Image targetImage;
+		ColorBlock colorBlock = ColorBlock.defaultColorBlock;
+		bool isInteractable = true;
+
+		public Image image {
+			get { return targetImage; }
+			set { targetImage = value; }
+		}
+
+		public ColorBlock colors {
+			get { return colorBlock; }
+			set { colorBlock = value; }
+		}
+
+		public bool interactable {
+			get { return isInteractable; }
+			set { isInteractable = value; }
+		}
+
+		internal override void FillBlank() {
+			if (targetImage == null)
+				targetImage = gameObject.GetComponent<Image>() ?? gameObject.AddComponent<Image>();
+		}
+	}
+
+	public class Button : Selectable
+	{
+		public class ButtonClickedEvent : UnityEvent
+		{
+		}
+
+		ButtonClickedEvent clicked = new ButtonClickedEvent();
+
+		public ButtonClickedEvent onClick {
+			get { return clicked; }
+			set { clicked = value; }
+		}
+	}
+
+	public class Toggle : Selectable
+	{
+		[Serializable]
+		public class ToggleEvent : UnityEvent<bool>
+		{
+		}
+
+		bool on = true;
+		ToggleEvent changed = new ToggleEvent();
+
+		public ToggleEvent onValueChanged {
+			get { return changed; }
+			set { changed = value; }
+		}
+
+		// Setting a new value tells onValueChanged, as in Unity.
+		public bool isOn {
+			get { return on; }
+			set {
+				if (on == value)
+					return;
+				on = value;
+				changed.Invoke(on);
+			}
+		}
+	}
+
+	public class Slider : Selectable
+	{
+		float current;
+		RectTransform fill;
+
+		// Kept within the slider's range, 0 to 1.
+		public float value {
+			get { return current; }
+			set { current = Mathf.Clamp01(value); }
+		}
+
+		public RectTransform fillRect {
+			get { return fill; }
+			set { fill = value; }
+		}
+
+		internal override void FillBlank() {
+			base.FillBlank();
+			if (fill == null) {
+				GameObject go = new GameObject("Fill");
+				go.transform.SetParent(transform, false);
+				go.AddComponent<Image>();
+				fill = (RectTransform)go.transform;
+			}
+		}
+	}
+}
