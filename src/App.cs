@@ -153,6 +153,22 @@ public partial class App : MonoBehaviour
         ADs = new GameObject("ADs").AddComponent<ADsManager>();
         ADs.transform.SetParent(transform);
 
+        // The boot scene's more-games window holds twelve game buttons, copies of its first.
+        var sets = new List<UICrossPromotion_MoreGame.ButtonSet>(CrossPromotionMoreWindow.GameButtons);
+        for (int i = sets.Count; i < 12; ++i)
+        {
+            var first = sets[0];
+            var set = new UICrossPromotion_MoreGame.ButtonSet();
+            set.ParentObj = Instantiate(first.ParentObj, first.ParentObj.transform.parent);
+            set.GoMarketButton = Instantiate(first.GoMarketButton.gameObject, first.GoMarketButton.transform.parent).GetComponent<Button>();
+            set.GotItObj = Instantiate(first.GotItObj, first.GotItObj.transform.parent);
+            set.ParentObj.name = "GameButtons" + i + ".ParentObj";
+            set.GoMarketButton.name = "GameButtons" + i + ".GoMarketButton";
+            set.GotItObj.name = "GameButtons" + i + ".GotItObj";
+            sets.Add(set);
+        }
+        CrossPromotionMoreWindow.GameButtons = sets.ToArray();
+
         BlockerIndicator.transform.SetParent(Blocker.transform);
         defaultFarClip = MainCamera.farClipPlane;
 
