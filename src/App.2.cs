@@ -131,11 +131,9 @@ public partial class App
     public void AddAchieveValuePlayTime()
     {
         var now = CurrentTime;
+        // The first count starts where the play record started.
         if (playTimeCountedTo == DateTime.MinValue || now < playTimeCountedTo)
-        {
-            playTimeCountedTo = now;
-            return;
-        }
+            playTimeCountedTo = now - PlayDuration;
         long minutes = (long)(now - playTimeCountedTo).TotalMinutes;
         UserProperty.AchievementStatusDic[eAchieveItem.PlayTime] += minutes;
         playTimeCountedTo += TimeSpan.FromMinutes(minutes);

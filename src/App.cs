@@ -14,8 +14,8 @@ using UniRx;
 public partial class App : MonoBehaviour
 {
     // The maker's developer pages in the stores.
-    const string androidMoreGamesURL = "market://search?q=pub:Velrovo";
-    const string iosMoreGamesURL = "https://apps.apple.com/developer/velrovo/id1000000000";
+    const string androidMoreGamesURL = "market://search?q=pub:YOUR_PUBLISHER_NAME";
+    const string iosMoreGamesURL = "http://itunes.apple.com/developer/idYOUR_DEVELOPER_ID?mt=8";
 
     const int exitQuestionText = 90000013;
     const int exitButtonText = 90000003;
@@ -137,6 +137,8 @@ public partial class App : MonoBehaviour
     void Awake()
     {
         Instance = this;
+        // The boot scene's camera stands at the top of the lobby; the lobby scrolls down from there.
+        MainCamera.transform.position = new Vector3(0f, 6.7f, -10f);
 
         GameData = new GameData();
         Lang = new LanguageManager();
@@ -179,6 +181,15 @@ public partial class App : MonoBehaviour
                 window.gameObject.AddComponent<Canvas>();
             window.gameObject.SetActive(false);
         }
+        // Their buttons sit in the windows they belong to; the KR boxes start unticked.
+        foreach (Button button in new[] { AgreementEU.Agree, AgreementEU.Disagree, AgreementEU.Close, AgreementEU.LearnMore })
+            button.transform.SetParent(AgreementEU.AgreeWindowObj.transform);
+        foreach (Button button in new[] { AgreementEU.QuitLearnMore, AgreementEU.QuitYes, AgreementEU.QuitNo })
+            button.transform.SetParent(AgreementEU.QuitAlertWindowObj.transform);
+        foreach (Selectable item in new Selectable[] { AgreementKR.AgreeFinal, AgreementKR.CheckToggleA, AgreementKR.CheckToggleB })
+            item.transform.SetParent(AgreementKR.WindowObj.transform);
+        AgreementKR.CheckToggleA.isOn = false;
+        AgreementKR.CheckToggleB.isOn = false;
     }
 
     void Start()
@@ -392,7 +403,16 @@ public partial class App : MonoBehaviour
         var door = new GameObject("VelrovoDoorResponse").AddComponent<VelrovoDoorResponse>();
         door.OnResponseReward = (reward) =>
         {
-            ChangeGem(reward, true, true);
+            // The lobby shows its candies as they change; at the title the data may not be loaded yet.
+            var lobby = CurrentPage as LobbyPage;
+            if (lobby != null)
+                lobby.AddCandy(reward, true);
+            else
+            {
+                if (UserProperty == null)
+                    InitializeUserProperty();
+                ChangeGem(reward, true, true);
+            }
             ShowSplash(string.Format(Lang.Word(moreGamesRewardText), reward));
         };
     }

@@ -30,6 +30,8 @@ public partial class LobbyPage : App.Page
         {
             var go = this.bind.DispatchCancelUI.gameObject;
             go.SetActive(false);
+            // The cancel window's back-key entry goes with it.
+            this.App.BackKeyExecute.Pop();
             this.firmingUIClear();
         }
 

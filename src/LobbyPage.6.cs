@@ -685,6 +685,8 @@ public partial class LobbyPage : App.Page
                 if (can.Count == 0 || cost <= 0)
                     return;
 
+                // The window closes, so its back-key entry goes too.
+                App.BackKeyExecute.Pop();
                 App.SetCameraFarClipRestore();
 
                 startDispatch(cost, can);

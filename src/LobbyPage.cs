@@ -8,6 +8,7 @@ using UniRx.Triggers;
 public partial class LobbyPage : App.Page
 {
     private bool candyShopInitialized;
+    private bool adBuffsInitialized;
     private GameObject zombieParent;
     private float newbieProductSliderTic;
     private float autoProductSliderTic;
@@ -135,7 +136,12 @@ public partial class LobbyPage : App.Page
         {
             return;
         }
-        setADBuffs();
+        // The ad offers are wired once, though this runs again until the store connects.
+        if (!adBuffsInitialized)
+        {
+            adBuffsInitialized = true;
+            setADBuffs();
+        }
         if (App.InAppMgr.IsConnected == false)
         {
 

@@ -98,10 +98,20 @@ public class Scene_Lobby : MonoBehaviour {
 	public Button StandLineButton;
 	public GameObject StandLineGroup;
 	public UIZombieTrash ZombieTrash;
+	public UIChangeInfoByCountry CandyShopInfo;
 
 	// 빈 씬이 모르는 배치: 줄서기 버튼은 자기 그룹 아래, 생성기의 휴지통은 휴지통 컴포넌트를 가진다.
+	// 생성기 튜토리얼은 자기 오브젝트를 켜고 끄며 생성기를 지켜보고, 생성기 버튼은 전환을 부른다.
+	// 로비가 스스로 여는 팝업은 씬에 꺼진 채 저장된다. 국가별 안내는 캔디 상점 안에 있다.
 	void Awake() {
+		CandyShopInfo.transform.SetParent(CandyShopUI.transform);
 		StandLineButton.transform.SetParent(StandLineGroup.transform);
 		CreateSelector.ZombieTrash = ZombieTrash.gameObject;
+		CreateSelctorTutorial.TutorialParent = CreateSelctorTutorial.gameObject;
+		Destroy(CreateSelctorTutorial.Selector.gameObject);
+		CreateSelctorTutorial.Selector = CreateSelector;
+		CreateSelector.SelectButton.onClick.AddListener(CreateSelector.StartSwitch);
+		CandyReceivePopup.gameObject.SetActive(false);
+		DispatchCancelUI.gameObject.SetActive(false);
 	}
 }

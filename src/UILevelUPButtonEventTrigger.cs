@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// Base of the level-up buttons that repeat while held: a press kept for holdDelay seconds runs
 /// OnHoldButton until the release. A shorter tap is left to the button's own click.
 /// </summary>
-public abstract class UILevelUPButtonEventTrigger : MonoBehaviour {
+public abstract class UILevelUPButtonEventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
 
 	private const float holdDelay = 0.5f;
 

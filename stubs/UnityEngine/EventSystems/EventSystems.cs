@@ -21,6 +21,16 @@ namespace UnityEngine.EventSystems
 	{
 	}
 
+	public interface IPointerDownHandler
+	{
+		void OnPointerDown(PointerEventData eventData);
+	}
+
+	public interface IPointerUpHandler
+	{
+		void OnPointerUp(PointerEventData eventData);
+	}
+
 	public enum EventTriggerType
 	{
 		PointerEnter = 0,

@@ -1,0 +1,166 @@
+// Issue 9: the shop's ad offers (rewarded video, buff, cooldown), their result codes, banners,
+// interstitials and the level-up popup's ad.
+using System;
+using System.Reflection;
+using GoogleMobileAds.Api;
+using UnityEngine;
+using Xunit;
+
+public class AdTests
+{
+	static App app;
+
+	static void shop(params string[] settings) {
+		app = Game.Start(null, settings);
+		Game.ToLobby();
+		Game.Click("CandyShopButton");
+		Player.Run(1f);
+	}
+
+	static string text(string path) => Player.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+
+	static string offer(int i) => "Scene_Lobby/CandyShopUI/Item" + i + "/BuyButton";
+
+	// The network goes away (or comes back) while the game runs.
+	static void network(bool on) {
+		typeof(Application).Assembly.GetType("UnityEngine.Settings").GetField("Reachability", BindingFlags.Static | BindingFlags.NonPublic)
+			.SetValue(null, on ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable);
+	}
+
+	// Clicks an offer and waits for its result; true when an ad played (the app paused meanwhile).
+	static bool watch(int i) {
+		bool paused = false;
+		Game.Click(offer(i));
+		Game.RunUntil(() => { paused |= Time.timeScale == 0f; return !app.Blocker.activeSelf; }, 10f, "the ad's end");
+		return paused;
+	}
+
+	[Fact]
+	public void OfferPlaysAnAdGrantsItsBuffAndIsRefusedUntilTheCooldownEnds() {
+		shop("UNITY_PLATFORM=android");
+		UserProperty up = app.UserProperty;
+		long gem = up.Gem.Value;
+
+		Assert.True(watch(1));
+		Assert.True(CommonResources.IsUnderBuffAttack);
+		Assert.Equal(app.CurrentTime.AddMinutes(30), up.CoolTimeDic[eCoolTime.ADAttBuff], TimeSpan.FromSeconds(2));
+		Player.Run(1.5f);
+		Assert.StartsWith("29:5", text("Scene_Lobby/BuffIconAttack/Time"));
+		Assert.StartsWith("29:5", text("Scene_Lobby/CandyShopUI/Item1/GoodsDiscript"));
+		Assert.False(Player.Click(offer(1)), "refused during the cooldown");
+
+		Assert.True(watch(3));
+		Assert.Equal(gem + 100, up.Gem.Value);
+		Assert.False(Player.Click(offer(3)));
+
+		// At the end of the cooldown the icon goes, the buff ends and the offer is back.
+		up.CoolTimeDic[eCoolTime.ADAttBuff] = app.CurrentTime.AddSeconds(1);
+		Player.Run(1.5f);
+		Assert.False(Game.IsActive("Scene_Lobby/BuffIconAttack"));
+		Assert.False(CommonResources.IsUnderBuffAttack);
+		Assert.True(watch(1));
+	}
+
+	[Fact]
+	public void EditorGrantsWithoutAnAdOfflineOffersAreGreyAndOnlineAgainGrantOnce() {
+		shop();
+		Assert.False(watch(0));
+		Assert.True(CommonResources.IsUnderBuffGold);
+		Assert.True(Game.IsActive("Scene_Lobby/BuffIconGold"));
+		Assert.True(RewardBasedVideoAd.Instance.IsLoaded(), "no ad shown");
+
+		// Offline: the title's store popup is passed with Continue.
+		app = Game.Start(null, "UNITY_PLATFORM=android", "UNITY_REACHABILITY=none");
+		Game.RunUntil(() => Game.IsActive("App/PopupWindow/ButtonRow/RButton"), 15f);
+		Game.Click("App/PopupWindow/ButtonRow/RButton");
+		Game.ToLobby();
+		Game.Click("CandyShopButton");
+		Player.Run(1f);
+		for (int i = 0; i < 4; i++)
+			Assert.False(Player.Click(offer(i)));
+
+		// Back online, the reopened shop connects the store; an offer then grants once.
+		network(true);
+		Game.Click("CandyBackButton");
+		Game.Click("CandyShopButton");
+		Game.RunUntil(() => Game.IsActive("Scene_Lobby/CandyShopUI/Goods Item 4"), 5f, "the packs");
+		long gem = app.UserProperty.Gem.Value;
+		watch(3);
+		Assert.Equal(gem + 100, app.UserProperty.Gem.Value);
+	}
+
+	[Fact]
+	public void ResultCodesGrantOnlyOnRewardOrFailedLoads() {
+		shop("UNITY_PLATFORM=android");
+		UserProperty up = app.UserProperty;
+
+		// 1: closed before the reward: a splash, no buff, and the offer is back.
+		RewardBasedVideoAd.Instance.OnAdRewarded -= app.ADs.HandleRewardBasedAdRewarded;
+		Assert.True(watch(0));
+		Assert.Equal(app.Lang.Word(401000), app.Splash.Message.text);
+		Assert.False(CommonResources.IsUnderBuffGold);
+		Assert.True(up.CoolTimeDic[eCoolTime.ADGoldBuff] < app.CurrentTime);
+		RewardBasedVideoAd.Instance.OnAdRewarded += app.ADs.HandleRewardBasedAdRewarded;
+
+		// Other codes (2: offline at the click): the generic splash, no buff.
+		network(false);
+		Assert.False(watch(1));
+		network(true);
+		Assert.Equal(app.Lang.Word(401001), app.Splash.Message.text);
+		Assert.False(CommonResources.IsUnderBuffAttack);
+
+		// The network drops while an ad plays: the reward comes, and every reload after it fails.
+		Game.Click(offer(0));
+		network(false);
+		Game.RunUntil(() => CommonResources.IsUnderBuffGold, 10f);
+		Player.Run(3f);
+		Assert.False(RewardBasedVideoAd.Instance.IsLoaded());
+
+		// 4: loading failed twice and more: the reward is granted with a splash.
+		network(true);
+		Player.Run(0.5f);
+		Assert.False(watch(2));
+		Assert.True(CommonResources.IsUnderBuffSpeed);
+		typeof(ADsManager).GetField("loadFailCount", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
+	}
+
+	[Fact]
+	public void BannerShowsInTheLobbyHidesBehindMoreGamesAndInterstitialsKeepTheirInterval() {
+		app = Game.Start(null, "UNITY_PLATFORM=android");
+		Game.ToLobby();
+		Assert.True(app.ADs.IsBannerLoaded && app.ADs.Banner.IsVisible);
+
+		app.CrossPromotionMoreWindow.Reaction = null;	// the title that listened is gone
+		app.CrossPromotionMoreWindow.ShowMoreGame();
+		Assert.False(app.ADs.Banner.IsVisible);
+		Game.Click("App/CrossPromotionMoreWindow/Close");
+		Assert.True(app.ADs.Banner.IsVisible);
+
+		// Entering research shows an interstitial (the app pauses), then none for 3 minutes.
+		bool paused = false;
+		Game.Click("ResearchButton");
+		Game.RunUntil(() => { paused |= Time.timeScale == 0f; return !app.ADs.IsInInterstitialProcess && paused; }, 5f, "the interstitial");
+		Assert.Equal(app.CurrentTime, app.LastSeenInterstitialADTime, TimeSpan.FromSeconds(1));
+		Game.Click("FirmingBackButton");
+		Player.Run(1f);
+		Game.Click("ResearchButton");
+		Assert.False(app.ADs.IsInInterstitialProcess);
+	}
+
+	[Fact]
+	public void LevelUpAdAddsHalfTheReward() {
+		app = Game.Start(null, "UNITY_PLATFORM=android");
+		Game.RunUntil(() => Game.IsActive("Scene_Title/StartButton"), 60f);
+		app.UserProperty.AccountLevel = 10;
+		app.UserProperty.AccountExp = app.GameData.AccountDic[10].EXP;
+		Game.ToLobby();
+		Assert.Equal(11, app.UserProperty.AccountLevel);
+		long gold = app.UserProperty.Gold.Value, gem = app.UserProperty.Gem.Value;
+
+		Game.Click("PlayADBttn");
+		Game.RunUntil(() => !app.Blocker.activeSelf, 10f);
+		Assert.Equal(gold + app.GameData.AccountDic[11].Gold / 2, app.UserProperty.Gold.Value);
+		Assert.Equal(gem + app.GameData.AccountDic[11].Gem / 2, app.UserProperty.Gem.Value);
+		Assert.False(Game.IsActive("Scene_Lobby/AccountLevelUpUI/PlayADObj"));
+	}
+}
