@@ -58,14 +58,7 @@ public partial class LobbyPage : App.Page
 
 		// The template is the first row and the copies are made before any row is changed.
 		List<int> zombieIDs = App.GameData.ZombieDic.Keys.ToList();
-		List<UIFirmingZombieItem> rows = new List<UIFirmingZombieItem>() { template };
-		for (int i = 1; i < zombieIDs.Count; i++)
-		{
-			GameObject row = UnityEngine.Object.Instantiate(template.gameObject);
-			row.transform.SetParent(parent);
-			row.transform.localScale = Vector3.one;
-			rows.Add(row.GetComponent<UIFirmingZombieItem>());
-		}
+		List<UIFirmingZombieItem> rows = copyRows(template, parent, zombieIDs.Count);
 
 		for (int i = 0; i < rows.Count; i++)
 		{
@@ -206,14 +199,7 @@ public partial class LobbyPage : App.Page
 		inventionUI.PickCost.transform.SetParent(listParent);
 
 		List<eInvention> types = App.GameData.InventionDic.Keys.ToList();
-		List<UIInventionItem> rows = new List<UIInventionItem>() { template };
-		for (int i = 1; i < types.Count; i++)
-		{
-			GameObject row = UnityEngine.Object.Instantiate(template.gameObject);
-			row.transform.SetParent(listParent);
-			row.transform.localScale = Vector3.one;
-			rows.Add(row.GetComponent<UIInventionItem>());
-		}
+		List<UIInventionItem> rows = copyRows(template, listParent, types.Count);
 
 		for (int i = 0; i < rows.Count; i++)
 		{
@@ -318,4 +304,20 @@ public partial class LobbyPage : App.Page
 	}
 
 	#endregion
+
+	/// <summary>
+	/// The template is the first of count rows; the others are its copies under parent.
+	/// </summary>
+	private List<T> copyRows<T>(T template, Transform parent, int count) where T : Component
+	{
+		List<T> rows = new List<T>() { template };
+		for (int i = 1; i < count; i++)
+		{
+			GameObject row = UnityEngine.Object.Instantiate(template.gameObject);
+			row.transform.SetParent(parent);
+			row.transform.localScale = Vector3.one;
+			rows.Add(row.GetComponent<T>());
+		}
+		return rows;
+	}
 }
