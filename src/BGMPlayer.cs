@@ -1,10 +1,8 @@
 /// <summary>
-/// Background music. A plain stand-in for audio: it keeps the current song and its state, plays nothing.
+/// Background music. A plain stand-in for audio: it keeps the paused and loop state, plays nothing.
 /// </summary>
 public class BGMPlayer
 {
-    public string Current { get; private set; }
-
     public bool IsPaused { get; private set; }
 
     public bool Loop { get; set; }
@@ -21,7 +19,6 @@ public class BGMPlayer
 
     public void Change(string songName, float songToPlayFadeOutTime = 0, bool loop = true)
     {
-        Current = songName;
         Loop = loop;
         IsPaused = false;
     }

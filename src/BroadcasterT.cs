@@ -9,7 +9,6 @@ public class Broadcaster<T>
     private class Listener
     {
         public Action<T> Callback;
-        public bool Once;
     }
 
     private readonly List<Listener> listeners = new List<Listener>();
@@ -19,17 +18,12 @@ public class Broadcaster<T>
     /// </summary>
     public Action Subscribe(Action<T> listener)
     {
-        return add(listener, false);
+        return add(listener);
     }
 
-    public Action SubscribeOnce(Action<T> listener)
+    private Action add(Action<T> callback)
     {
-        return add(listener, true);
-    }
-
-    private Action add(Action<T> callback, bool once)
-    {
-        var listener = new Listener { Callback = callback, Once = once };
+        var listener = new Listener { Callback = callback };
         listeners.Add(listener);
         return () => listeners.Remove(listener);
     }
@@ -40,9 +34,6 @@ public class Broadcaster<T>
         {
             if (!listeners.Contains(listener))
                 continue;
-
-            if (listener.Once)
-                listeners.Remove(listener);
 
             listener.Callback(value);
         }

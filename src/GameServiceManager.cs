@@ -14,8 +14,6 @@ public class GameServiceManager
 
     private bool isSignedIn;
 
-    public bool IsAcheivementLoaded { get; private set; }
-
     /// <summary>
     /// isSilent: the title's automatic sign-in; the platform stand-in answers the same either way.
     /// </summary>
@@ -29,13 +27,13 @@ public class GameServiceManager
     }
 
     /// <summary>
-    /// The achievement list is only available once signed in.
+    /// Asks the platform for the player's achievement list once signed in.
     /// </summary>
     public void LoadAcheivementList()
     {
         if (isSignedIn)
         {
-            IsAcheivementLoaded = true;
+            PlatformGameService.LoadAchievements();
         }
     }
 

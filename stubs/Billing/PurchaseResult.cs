@@ -4,7 +4,6 @@ namespace Billing
     public enum PurchaseResult
     {
         Paid,
-        Unpaid,
-        Cancelled
+        Unpaid
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the platform game service (sign-in, leaderboard and achievement screens): sign-in
-// answers when the network is reachable; the screens show nothing and are only counted.
+// answers when the network is reachable; the achievement list loads at once; the screens show nothing
+// and are only counted.
 using System;
 using UnityEngine;
 
@@ -12,6 +13,13 @@ namespace GameServices
         public static void SignIn(Action<bool> onResult)
         {
             Device.Later.Run(1, () => onResult(Application.internetReachability != NetworkReachability.NotReachable));
+        }
+
+        public static bool AchievementsLoaded { get; private set; }
+
+        public static void LoadAchievements()
+        {
+            AchievementsLoaded = true;
         }
 
         public static void ShowLeaderboardUI()

@@ -1,10 +1,9 @@
-// Stand-in for GoogleMobileAds.Api.AdFailedToLoadEventArgs: why an ad did not load.
+// Stand-in for GoogleMobileAds.Api.AdFailedToLoadEventArgs: a failed load's event data (no reason is kept).
 using System;
 
 namespace GoogleMobileAds.Api
 {
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
     }
 }

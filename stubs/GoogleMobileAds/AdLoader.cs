@@ -14,7 +14,7 @@ namespace GoogleMobileAds.Api
                 if (Application.internetReachability != NetworkReachability.NotReachable)
                     onLoaded();
                 else
-                    onFailed(new AdFailedToLoadEventArgs { Message = "Network Error" });
+                    onFailed(new AdFailedToLoadEventArgs());
             });
         }
     }

@@ -1,11 +1,9 @@
-// Stand-in for GoogleMobileAds.Api.Reward: the reward a watched video grants.
+// Stand-in for GoogleMobileAds.Api.Reward: a watched video's reward event (no type or amount is kept).
 using System;
 
 namespace GoogleMobileAds.Api
 {
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 }

@@ -61,7 +61,7 @@ namespace GoogleMobileAds.Api
             loaded = false;
             Device.Later.Run(1, () => OnAdOpening?.Invoke(this, EventArgs.Empty));
             Device.Later.Run(2, () => OnAdStarted?.Invoke(this, EventArgs.Empty));
-            Device.Later.Run(3, () => OnAdRewarded?.Invoke(this, new Reward { Type = "Reward", Amount = 1 }));
+            Device.Later.Run(3, () => OnAdRewarded?.Invoke(this, new Reward()));
             Device.Later.Run(4, () => OnAdClosed?.Invoke(this, EventArgs.Empty));
         }
 

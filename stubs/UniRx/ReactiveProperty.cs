@@ -12,10 +12,6 @@ namespace UniRx
 		public ReactiveProperty() {
 		}
 
-		public ReactiveProperty(T initialValue) {
-			current = initialValue;
-		}
-
 		public T Value {
 			get { return current; }
 			set {

@@ -20,14 +20,6 @@ namespace UniRx
 			return 0;
 		}
 
-		public static bool operator ==(Unit first, Unit second) {
-			return true;
-		}
-
-		public static bool operator !=(Unit first, Unit second) {
-			return false;
-		}
-
 		public override string ToString() {
 			return "()";
 		}

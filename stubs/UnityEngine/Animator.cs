@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Animator and Animation: no clips are played; the state asked for and the
-// parameters are kept, so the code reads back what it set.
+// Stand-in for UnityEngine.Animator and Animation: no clips are played; the parameters are kept, so
+// the code reads back what it set.
 using System;
 using System.Collections.Generic;
 
@@ -9,8 +9,6 @@ namespace UnityEngine
 	{
 		float playSpeed = 1f;
 		[NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		[NonSerialized] readonly HashSet<string> triggers = new HashSet<string>();
-		[NonSerialized] string state = string.Empty;
 
 		public float speed {
 			get { return playSpeed; }
@@ -26,14 +24,7 @@ namespace UnityEngine
 			return bools.TryGetValue(name, out value) && value;
 		}
 
-		// A trigger stays set until a state is played, as a transition would consume it.
-		public void SetTrigger(string name) {
-			triggers.Add(name);
-		}
-
 		public void Play(string stateName) {
-			state = stateName;
-			triggers.Clear();
 		}
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's assets: Texture/Texture2D (LoadImage reads a PNG's size; no pixels are
-// kept), Sprite, AudioClip and Gradient. Art missing from the game is a blank instance.
+// kept), Sprite and Gradient. Art missing from the game is a blank instance.
 using System;
 
 namespace UnityEngine
@@ -48,15 +48,9 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		Texture2D source;
 		Rect area;
-		Vector2 pivotPoint;
-
-		public Texture2D texture { get { return source; } }
 
 		public Rect rect { get { return area; } }
-
-		public Vector2 pivot { get { return pivotPoint; } }
 
 		// As in Unity, a rectangle outside the texture is refused (logged, null).
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) {
@@ -66,15 +60,9 @@ namespace UnityEngine
 				return null;
 			}
 			Sprite sprite = new Sprite();
-			sprite.source = texture;
 			sprite.area = rect;
-			sprite.pivotPoint = pivot;
 			return sprite;
 		}
-	}
-
-	public class AudioClip : Object
-	{
 	}
 
 	[Serializable]

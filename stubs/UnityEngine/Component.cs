@@ -24,14 +24,6 @@ namespace UnityEngine
 			return owner.GetComponent<T>();
 		}
 
-		public T GetComponentInChildren<T>(bool includeInactive = false) {
-			return owner.GetComponentInChildren<T>(includeInactive);
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
-			return owner.GetComponentsInChildren<T>(includeInactive);
-		}
-
 		// Sets the references a blank scene object of this kind carries (a Button its Image...).
 		internal virtual void FillBlank() {
 		}

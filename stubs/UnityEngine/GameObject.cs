@@ -11,9 +11,6 @@ namespace UnityEngine
 		[NonSerialized] bool active = true;
 		[NonSerialized] readonly Transform ownTransform;
 
-		public GameObject() : this("New Game Object") {
-		}
-
 		public GameObject(string name) {
 			this.name = name;
 			ownTransform = new RectTransform();

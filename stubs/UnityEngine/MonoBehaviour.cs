@@ -20,11 +20,6 @@ namespace UnityEngine
 			return Player.StartCoroutine(routine, this, false);
 		}
 
-		public void StopCoroutine(Coroutine routine) {
-			if (routine != null)
-				Player.StopCoroutine(routine);
-		}
-
 		public void StopAllCoroutines() {
 			Player.StopCoroutines(this);
 		}

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.PlayerPrefs: int, float and string values kept in PlayerPrefs.json in the
+// Stand-in for UnityEngine.PlayerPrefs: int and string values kept in PlayerPrefs.json in the
 // data folder (UNITY_DATA_PATH), written on every change and on Save.
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +11,6 @@ namespace UnityEngine
 		sealed class Store
 		{
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 		}
 
@@ -40,7 +39,7 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) {
 			Store s = Values;
-			return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key);
+			return s.ints.ContainsKey(key) || s.strings.ContainsKey(key);
 		}
 
 		public static void DeleteKey(string key) {
@@ -48,19 +47,9 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void DeleteAll() {
-			store = new Store();
-			Save();
-		}
-
 		public static int GetInt(string key, int defaultValue = 0) {
 			int value;
 			return Values.ints.TryGetValue(key, out value) ? value : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f) {
-			float value;
-			return Values.floats.TryGetValue(key, out value) ? value : defaultValue;
 		}
 
 		public static string GetString(string key, string defaultValue = "") {
@@ -74,12 +63,6 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void SetFloat(string key, float value) {
-			Remove(key);
-			Values.floats[key] = value;
-			Save();
-		}
-
 		public static void SetString(string key, string value) {
 			Remove(key);
 			Values.strings[key] = value;
@@ -89,7 +72,6 @@ namespace UnityEngine
 		static void Remove(string key) {
 			Store s = Values;
 			s.ints.Remove(key);
-			s.floats.Remove(key);
 			s.strings.Remove(key);
 		}
 	}

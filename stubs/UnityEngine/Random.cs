@@ -18,9 +18,5 @@ namespace UnityEngine
 			if (maxExclusive <= minInclusive) return minInclusive;
 			return source.Next(minInclusive, maxExclusive);
 		}
-
-		public static float Range(float minInclusive, float maxInclusive) {
-			return minInclusive + (maxInclusive - minInclusive) * value;
-		}
 	}
 }

@@ -10,8 +10,6 @@ namespace UnityEngine
 
 		public static float time { get { return (float)(frames / 60.0); } }
 
-		public static float realtimeSinceStartup { get { return time; } }
-
 		public static float deltaTime { get { return Step * scale; } }
 
 		public static float unscaledDeltaTime { get { return Step; } }

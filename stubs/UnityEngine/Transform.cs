@@ -110,24 +110,6 @@ namespace UnityEngine
 			return children[index];
 		}
 
-		// A child by name, or by a path of names separated by '/'.
-		public Transform Find(string name) {
-			Transform current = this;
-			foreach (string part in name.Split('/')) {
-				Transform next = null;
-				foreach (Transform child in current.children) {
-					if (child.name == part) {
-						next = child;
-						break;
-					}
-				}
-				if (next == null)
-					return null;
-				current = next;
-			}
-			return current;
-		}
-
 		List<Transform> Siblings { get { return parentTransform != null ? parentTransform.children : null; } }
 
 		public void SetAsFirstSibling() {

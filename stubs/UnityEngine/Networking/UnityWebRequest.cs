@@ -25,8 +25,6 @@ namespace UnityEngine.Networking
 			return new UnityWebRequest(uri, new DownloadHandlerTexture());
 		}
 
-		public string url { get { return target; } }
-
 		public DownloadHandler downloadHandler { get; set; }
 
 		public AsyncOperation Send() {

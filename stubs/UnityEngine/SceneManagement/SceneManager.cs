@@ -15,14 +15,10 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		readonly GameObject root;
-		readonly string sceneName;
 
-		internal Scene(string name, GameObject root) {
-			sceneName = name;
+		internal Scene(GameObject root) {
 			this.root = root;
 		}
-
-		public string name { get { return sceneName; } }
 
 		public bool isLoaded { get { return root != null; } }
 
@@ -74,7 +70,7 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetSceneByName(string name) {
 			GameObject root;
 			loaded.TryGetValue(name, out root);
-			return new Scene(name, root);
+			return new Scene(root);
 		}
 
 		internal static void Forget() {

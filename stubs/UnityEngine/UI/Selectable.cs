@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.UI's Selectable, Button, Toggle and Slider. A blank Button carries an Image
 // on its own object, as one made in the editor does; Player.Click invokes onClick.
-using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -65,28 +64,11 @@ namespace UnityEngine.UI
 
 	public class Toggle : Selectable
 	{
-		[Serializable]
-		public class ToggleEvent : UnityEvent<bool>
-		{
-		}
-
 		bool on = true;
-		ToggleEvent changed = new ToggleEvent();
 
-		public ToggleEvent onValueChanged {
-			get { return changed; }
-			set { changed = value; }
-		}
-
-		// Setting a new value tells onValueChanged, as in Unity.
 		public bool isOn {
 			get { return on; }
-			set {
-				if (on == value)
-					return;
-				on = value;
-				changed.Invoke(on);
-			}
+			set { on = value; }
 		}
 	}
 
