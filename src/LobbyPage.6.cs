@@ -243,7 +243,7 @@ public partial class LobbyPage : App.Page
             App.RequestWaitBackkey++;
             App.Blocker.SetActive(true);
             // ChangeGem must be assigned before Initialize runs.
-            bind.LibraryZombieUI.ChangeGem = (gem, playSound, splash) => changeGem(gem, playSound, splash);
+            bind.LibraryZombieUI.ChangeGem = changeGem;
             // FromMicroCoroutine runs on UniRx's micro-coroutine loop, which supports only yield
             // return null. The monster library uses a regular coroutine instead.
             var canceler = Observable.FromMicroCoroutine(bind.LibraryZombieUI.Initialize)
@@ -278,7 +278,7 @@ public partial class LobbyPage : App.Page
 
             App.RequestWaitBackkey++;
             App.Blocker.SetActive(true);
-            bind.LibraryMonsterUI.ChangeGold = (gold, playSound, splash) => changeGold(gold, playSound, splash);
+            bind.LibraryMonsterUI.ChangeGold = changeGold;
             var canceler = Observable.FromCoroutine(bind.LibraryMonsterUI.Initialize).Subscribe(end =>
             {
                 App.Blocker.SetActive(false);

@@ -17,7 +17,7 @@ public class UILibraryMonster : MonoBehaviour {
 
 	public GameObject RewardNoticeIcon { get; set; }
 	public bool Initialized { get; private set; }
-	public Func<long, bool, bool, bool> ChangeGold { get; set; }
+	public Func<long, bool, bool, bool, bool> ChangeGold { get; set; }
 
 	/// <summary>
 	/// Lights RewardNoticeIcon when a reward can be taken, and says so.

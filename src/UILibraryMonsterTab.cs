@@ -14,12 +14,12 @@ public class UILibraryMonsterTab : MonoBehaviour {
 
 	private Broadcaster.MIC onGetReward = new Broadcaster.MIC();
 	private Dictionary<int, UILibraryItem> items = new Dictionary<int, UILibraryItem>();
-	private Func<long, bool, bool, bool> changeGold;
+	private Func<long, bool, bool, bool, bool> changeGold;
 
 	/// <summary>
 	/// Builds the tab's rows; rewards are paid through changeGold.
 	/// </summary>
-	public void Initialize(List<int> monsterIDs, Func<long, bool, bool, bool> changeGold) {
+	public void Initialize(List<int> monsterIDs, Func<long, bool, bool, bool, bool> changeGold) {
 		this.changeGold = changeGold;
 
 		for (int i = 0; i < monsterIDs.Count; i++) {
@@ -56,7 +56,7 @@ public class UILibraryMonsterTab : MonoBehaviour {
 		App app = App.Instance;
 		// Marked before the gold is added, so the save that comes with it keeps the mark.
 		app.UserProperty.MonRewardTakeDateDic[monsterID] = app.CurrentTime;
-		this.changeGold(app.GameData.MonsterRewardDic[monsterID].Gold, true, true);
+		this.changeGold(app.GameData.MonsterRewardDic[monsterID].Gold, true, true, true);
 		RefreshUI();
 		this.onGetReward.Say();
 	}

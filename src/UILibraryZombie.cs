@@ -13,7 +13,7 @@ public class UILibraryZombie : MonoBehaviour {
 
 	public GameObject RewardNoticeIcon { get; set; }
 	public bool Initialized { get; private set; }
-	public Func<long, bool, bool, bool> ChangeGem { get; set; }
+	public Func<long, bool, bool, bool, bool> ChangeGem { get; set; }
 
 	private Dictionary<int, UILibraryItem> items = new Dictionary<int, UILibraryItem>();
 
@@ -70,7 +70,7 @@ public class UILibraryZombie : MonoBehaviour {
 		App app = App.Instance;
 		// Marked before the gems are added, so the save that comes with them keeps the mark.
 		app.UserProperty.ZomRewardTakeDateDic[zombieID] = app.CurrentTime;
-		this.ChangeGem(app.GameData.ZombieRewardDic[zombieID].Gem, true, true);
+		this.ChangeGem(app.GameData.ZombieRewardDic[zombieID].Gem, true, true, true);
 		RefreshUI();
 	}
 
