@@ -3,12 +3,18 @@
 // go to stderr.
 //   click NAME     invoke the active button of that object name or path (or flip its toggle)
 //   key KEY        press a KeyCode for one frame
-//   wait SECONDS   run frames of game time
-//   show           print the scenes, each active object's path and text, the toggles, the
-//                  consent windows and the blocker
-//   quit
+//   wait SECONDS   run frames of game time (while paused, let the time pass without frames)
+//   press NAME     a finger goes down on that object and stays down (it drags it each frame)
+//   move DX DY     the held finger moves by that many screen pixels
+//   over NAME      the finger moves onto that object
+//   release        the finger lifts
+//   pause, resume  the application goes to the background and comes back
+//   show           print the scenes, each active object's path and text, the objects a finger
+//                  can press, the toggles, the consent windows, the blocker and the camera
+//   quit           the application quits (so does the end of input)
 // After each command it prints the URLs the game opened meanwhile.
 using System;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -53,7 +59,7 @@ public static class Program
 					break;
 				case "wait":
 					float seconds;
-					if (float.TryParse(argument, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+					if (number(argument, out seconds))
 					{
 						Player.Run(seconds);
 						Console.WriteLine("waited " + argument);
@@ -63,6 +69,40 @@ public static class Program
 						Console.WriteLine("wait needs seconds");
 					}
 					break;
+				case "press":
+				case "over":
+					GameObject target = Player.Find(argument);
+					if (target == null)
+						Console.WriteLine("no active object " + argument);
+					else if (command == "press")
+						Player.Press(target);
+					else
+						Player.Over(target);
+					if (target != null)
+						Console.WriteLine("finger " + (command == "press" ? "down on " : "over ") + argument);
+					break;
+				case "move":
+					string[] d = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					float dx, dy;
+					if (d.Length == 2 && number(d[0], out dx) && number(d[1], out dy))
+					{
+						Player.MousePosition += new Vector3(dx, dy, 0f);
+						Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "finger at {0} {1}", Player.MousePosition.x, Player.MousePosition.y));
+					}
+					else
+					{
+						Console.WriteLine("move needs DX DY");
+					}
+					break;
+				case "release":
+					Player.Release();
+					Console.WriteLine("finger up");
+					break;
+				case "pause":
+				case "resume":
+					Player.SendApplicationPause(command == "pause");
+					Console.WriteLine(command == "pause" ? "paused" : "resumed");
+					break;
 				case "show":
 					StringBuilder sb = new StringBuilder();
 					foreach (GameObject root in Player.Roots)
@@ -71,13 +111,16 @@ public static class Program
 					sb.Append(Player.Show());
 					foreach (GameObject root in Player.Roots)
 						showMore(root, root.name, sb);
+					Vector3 camera = App.Instance.MainCamera.transform.position;
+					sb.Append(string.Format(CultureInfo.InvariantCulture, "camera: {0:0.##} {1:0.##} {2:0.##}\n", camera.x, camera.y, camera.z));
 					Console.Write(sb);
 					Console.WriteLine("--");
 					break;
 				case "quit":
+					Player.SendApplicationQuit();
 					return 0;
 				default:
-					Console.WriteLine("commands: click NAME, key KEY, wait SECONDS, show, quit");
+					Console.WriteLine("commands: click NAME, key KEY, wait SECONDS, press NAME, move DX DY, over NAME, release, pause, resume, show, quit");
 					break;
 			}
 			urlsShown = printOpenedURLs(urlsShown);
@@ -86,7 +129,13 @@ public static class Program
 		}
 		if (Application.quitRequested)
 			Console.WriteLine("the game quit");
+		Player.SendApplicationQuit();
 		return 0;
+	}
+
+	static bool number(string text, out float value)
+	{
+		return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 	}
 
 	static int printOpenedURLs(int shown)

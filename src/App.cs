@@ -102,8 +102,8 @@ public partial class App : MonoBehaviour
     float defaultFarClip;
 
     /// <summary>
-    /// The checked time plus the game time since the check; the device clock until the time is
-    /// checked.
+    /// The checked time plus the real time since the check (it runs on while the app is paused);
+    /// the device clock until the time is checked.
     /// </summary>
     public DateTime CurrentTime
     {
@@ -112,7 +112,7 @@ public partial class App : MonoBehaviour
             if (TimeErrorCode == eErrorTime.Unknown)
                 return DateTime.Now;
 
-            return checkedTime + TimeSpan.FromSeconds(Time.time - timeAtCheck);
+            return checkedTime + TimeSpan.FromSeconds(Time.realtimeSinceStartup - timeAtCheck);
         }
     }
 
@@ -245,8 +245,12 @@ public partial class App : MonoBehaviour
             ShowGameExitWindow(delegate { }, false);
     }
 
+    // Leaving the app, to the background or for good, saves the player's data once it is loaded.
     void OnApplicationPause(bool pauseStatus)
     {
+        if (pauseStatus)
+            OnApplicationQuit();
+
         if (CurrentPage == null)
             return;
 
@@ -254,6 +258,12 @@ public partial class App : MonoBehaviour
             CurrentPage.OnApplicationFocusOut();
         else
             CurrentPage.OnApplicationWakeUp();
+    }
+
+    void OnApplicationQuit()
+    {
+        if (UserProperty != null)
+            UserProperty.SaveAllData();
     }
 
     // ================================================ pages
@@ -293,7 +303,7 @@ public partial class App : MonoBehaviour
     public bool CheckTime()
     {
         checkedTime = DateTime.Now;
-        timeAtCheck = Time.time;
+        timeAtCheck = Time.realtimeSinceStartup;
         TimeErrorCode = eErrorTime.None;
         return true;
     }

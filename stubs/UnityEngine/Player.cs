@@ -1,11 +1,13 @@
 // Stand-in for the Unity player itself (stub-only API, used by host/ and tests): runs frames of the
-// player loop, sends the engine messages, keeps coroutines, Invokes, end-of-frame destroys and input,
-// and finds, clicks and shows the objects on screen.
+// player loop, sends the engine messages, keeps coroutines, Invokes, end-of-frame destroys and input
+// (keys, a finger pressing, moving and lifting), pauses and quits the application, and finds, clicks
+// and shows the objects on screen.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -43,6 +45,10 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> frameKeys = new HashSet<KeyCode>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> messageCache = new Dictionary<(Type, string, int), MethodInfo>();
 
+		static GameObject pressed;
+		static GameObject pointed;
+		static bool paused;
+
 		public static event Action OnReset;
 
 		public static IReadOnlyList<GameObject> Roots { get { return roots; } }
@@ -64,6 +70,8 @@ namespace UnityEngine
 			nextKeys.Clear();
 			frameKeys.Clear();
 			MousePosition = Vector3.zero;
+			pressed = pointed = null;
+			paused = false;
 			Time.Reset();
 			Settings.Load();
 			PlayerPrefs.Reload();
@@ -75,12 +83,16 @@ namespace UnityEngine
 		}
 
 		public static void Frame() {
+			if (paused)
+				return;
 			Time.Advance();
 			frameKeys.Clear();
 			frameKeys.UnionWith(nextKeys);
 			nextKeys.Clear();
 
 			RunPolls();
+			if (pressed != null)
+				SendMouse(pressed, "OnMouseDrag");
 			RunStarts();
 			RunUpdates();
 			RunHooks();
@@ -90,7 +102,12 @@ namespace UnityEngine
 			frameKeys.Clear();
 		}
 
+		// While the application is paused no frames run: the time passes on the real-time clock only.
 		public static void Run(float seconds) {
+			if (paused) {
+				Time.Pass(seconds);
+				return;
+			}
 			int frames = (int)Math.Ceiling(seconds / Time.Step - 1e-4);
 			for (int i = 0; i < frames; i++)
 				Frame();
@@ -142,8 +159,29 @@ namespace UnityEngine
 				sb.Append(path).Append(" [button]").Append('\n');
 			else if (hasText)
 				sb.Append(path).Append(": ").Append(OneLine(text.text)).Append('\n');
+			foreach (Component c in go.components) {
+				if (c is MonoBehaviour b && b.enabled && FindMessage(b.GetType(), "OnMouseDown", 0) != null) {
+					sb.Append(path).Append(" [touch]\n");
+					break;
+				}
+			}
 			foreach (Transform child in go.transform.children.ToArray())
-				ShowTree(child.gameObject, path + "/" + child.name, sb);
+				ShowTree(child.gameObject, path + "/" + PathName(child), sb);
+		}
+
+		// An object's step in a path: its name, with #N (N from 1) where siblings share the name.
+		static string PathName(Transform t) {
+			if (t.parent == null)
+				return t.name;
+			int index = 0, count = 0;
+			foreach (Transform sibling in t.parent.children) {
+				if (sibling.name != t.name)
+					continue;
+				count++;
+				if (sibling == t)
+					index = count;
+			}
+			return count > 1 ? t.name + "#" + index : t.name;
 		}
 
 		static string OneLine(string text) {
@@ -169,7 +207,7 @@ namespace UnityEngine
 		}
 
 		static GameObject MatchPath(GameObject go, string[] parts, int index, Func<GameObject, bool> accept) {
-			if (!go.activeInHierarchy || go.name != parts[index])
+			if (!go.activeInHierarchy || (go.name != parts[index] && PathName(go.transform) != parts[index]))
 				return null;
 			if (index == parts.Length - 1)
 				return accept(go) ? go : null;
@@ -194,11 +232,74 @@ namespace UnityEngine
 			return null;
 		}
 
-		// Broadcasts OnApplicationPause(pause) to the behaviours of active objects.
+		// The application goes to the background (true) or comes back: OnApplicationPause(pause) to
+		// the behaviours of active objects. While paused, no frames run.
 		public static void SendApplicationPause(bool pause) {
+			paused = pause;
+			Broadcast("OnApplicationPause", pause);
+		}
+
+		// The application quits: OnApplicationQuit to the behaviours of active objects.
+		public static void SendApplicationQuit() {
+			Broadcast("OnApplicationQuit");
+		}
+
+		static void Broadcast(string message, params object[] args) {
 			foreach (MonoBehaviour b in behaviours.ToArray()) {
 				if (!b.destroyed && b.awoken && b.gameObject.activeInHierarchy)
-					Send(b, "OnApplicationPause", pause);
+					Send(b, message, args);
+			}
+		}
+
+		// A finger goes down on the object: it is over it, OnMouseDown and pointer-down go to it,
+		// and each frame sends it OnMouseDrag until Release.
+		public static void Press(GameObject go) {
+			Over(go);
+			pressed = go;
+			SendMouse(go, "OnMouseDown");
+			SendPointer(go, EventTriggerType.PointerDown);
+		}
+
+		// The finger moves onto the object (null: off all): pointer-exit to the one it was over,
+		// pointer-enter to this one.
+		public static void Over(GameObject go) {
+			if (pointed != null)
+				SendPointer(pointed, EventTriggerType.PointerExit);
+			pointed = go;
+			if (go != null)
+				SendPointer(go, EventTriggerType.PointerEnter);
+		}
+
+		// The finger lifts: OnMouseUp and pointer-up to the pressed object, then pointer-exit to the
+		// one it was over, as a touch ends.
+		public static void Release() {
+			if (pressed != null) {
+				SendMouse(pressed, "OnMouseUp");
+				SendPointer(pressed, EventTriggerType.PointerUp);
+			}
+			pressed = null;
+			Over(null);
+		}
+
+		// A pointer event to the enabled UI handlers of an active object: its EventTrigger entries of
+		// that type, IPointerDownHandler and IPointerUpHandler.
+		static void SendPointer(GameObject go, EventTriggerType type) {
+			if (!go.activeInHierarchy)
+				return;
+			PointerEventData data = new PointerEventData();
+			foreach (Component c in go.components.ToArray()) {
+				if (!(c is MonoBehaviour b) || b.destroyed || !b.enabled)
+					continue;
+				if (c is EventTrigger trigger) {
+					foreach (EventTrigger.Entry entry in trigger.triggers.ToArray()) {
+						if (entry.eventID == type)
+							Guard(() => entry.callback.Invoke(data));
+					}
+				}
+				if (c is IPointerDownHandler down && type == EventTriggerType.PointerDown)
+					Guard(() => down.OnPointerDown(data));
+				if (c is IPointerUpHandler up && type == EventTriggerType.PointerUp)
+					Guard(() => up.OnPointerUp(data));
 			}
 		}
 
@@ -469,12 +570,18 @@ namespace UnityEngine
 
 		// Calls a message method declared by the behaviour's class (private ones too); returns its result.
 		internal static object Send(MonoBehaviour b, string message, params object[] args) {
-			Type type = b.GetType();
-			var key = (type, message, args.Length);
+			MethodInfo method = FindMessage(b.GetType(), message, args.Length);
+			if (method == null)
+				return null;
+			return Send(b, method, args);
+		}
+
+		static MethodInfo FindMessage(Type type, string message, int argCount) {
+			var key = (type, message, argCount);
 			if (!messageCache.TryGetValue(key, out MethodInfo method)) {
 				for (Type t = type; t != null && t != typeof(MonoBehaviour) && method == null; t = t.BaseType) {
 					foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-						if (m.Name == message && m.GetParameters().Length == args.Length && !m.ContainsGenericParameters) {
+						if (m.Name == message && m.GetParameters().Length == argCount && !m.ContainsGenericParameters) {
 							method = m;
 							break;
 						}
@@ -482,9 +589,7 @@ namespace UnityEngine
 				}
 				messageCache[key] = method;
 			}
-			if (method == null)
-				return null;
-			return Send(b, method, args);
+			return method;
 		}
 
 		static object Send(MonoBehaviour b, MethodInfo method, params object[] args) {

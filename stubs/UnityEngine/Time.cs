@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Time: a fixed step of 1/60 s per frame of the player stand-in.
-// timeScale scales deltaTime only.
+// timeScale scales deltaTime only. realtimeSinceStartup also counts the time passed while the
+// application is paused (Player.Run without frames).
 namespace UnityEngine
 {
 	public static class Time
@@ -7,8 +8,11 @@ namespace UnityEngine
 		internal const float Step = 1f / 60f;
 		static int frames;
 		static float scale = 1f;
+		static double paused;
 
 		public static float time { get { return (float)(frames / 60.0); } }
+
+		public static float realtimeSinceStartup { get { return (float)(frames / 60.0 + paused); } }
 
 		public static float deltaTime { get { return Step * scale; } }
 
@@ -30,8 +34,13 @@ namespace UnityEngine
 			frames++;
 		}
 
+		internal static void Pass(float seconds) {
+			paused += seconds;
+		}
+
 		internal static void Reset() {
 			frames = 0;
+			paused = 0;
 			scale = 1f;
 		}
 	}
