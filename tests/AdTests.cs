@@ -17,8 +17,6 @@ public class AdTests
 		Player.Run(1f);
 	}
 
-	static string text(string path) => Player.Find(path).GetComponent<UnityEngine.UI.Text>().text;
-
 	static string offer(int i) => "Scene_Lobby/CandyShopUI/Item" + i + "/BuyButton";
 
 	// The network goes away (or comes back) while the game runs.
@@ -45,8 +43,8 @@ public class AdTests
 		Assert.True(CommonResources.IsUnderBuffAttack);
 		Assert.Equal(app.CurrentTime.AddMinutes(30), up.CoolTimeDic[eCoolTime.ADAttBuff], TimeSpan.FromSeconds(2));
 		Player.Run(1.5f);
-		Assert.StartsWith("29:5", text("Scene_Lobby/BuffIconAttack/Time"));
-		Assert.StartsWith("29:5", text("Scene_Lobby/CandyShopUI/Item1/GoodsDiscript"));
+		Assert.StartsWith("29:5", Game.Text("Scene_Lobby/BuffIconAttack/Time"));
+		Assert.StartsWith("29:5", Game.Text("Scene_Lobby/CandyShopUI/Item1/GoodsDiscript"));
 		Assert.False(Player.Click(offer(1)), "refused during the cooldown");
 
 		Assert.True(watch(3));
@@ -150,10 +148,10 @@ public class AdTests
 	[Fact]
 	public void LevelUpAdAddsHalfTheReward() {
 		app = Game.Start(null, "UNITY_PLATFORM=android");
-		Game.RunUntil(() => Game.IsActive("Scene_Title/StartButton"), 60f);
-		app.UserProperty.AccountLevel = 10;
-		app.UserProperty.AccountExp = app.GameData.AccountDic[10].EXP;
-		Game.ToLobby();
+		Game.ToLobby(up => {
+			up.AccountLevel = 10;
+			up.AccountExp = app.GameData.AccountDic[10].EXP;
+		});
 		Assert.Equal(11, app.UserProperty.AccountLevel);
 		long gold = app.UserProperty.Gold.Value, gem = app.UserProperty.Gem.Value;
 

@@ -1,6 +1,5 @@
 // Issue 10: the partner reward check behind the lobby's more-games button, and the object pools.
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class ComponentTests
@@ -24,8 +23,8 @@ public class ComponentTests
 			Game.RunUntil(() => !app.Blocker.activeSelf, 10f, "the reward answer");
 		}
 		Assert.Equal(gems + 42, app.UserProperty.Gem.Value);
-		Assert.Equal((gems + 42).ToString(), Player.Find("Scene_Lobby/GemText").GetComponent<Text>().text);
-		Assert.Contains("42", Player.Find("App/Splash").GetComponentInChildren<Text>().text);
+		Assert.Equal((gems + 42).ToString(), Game.Text("Scene_Lobby/GemText"));
+		Assert.Contains("42", app.Splash.Message.text);
 	}
 
 	[Fact]

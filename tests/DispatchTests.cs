@@ -1,32 +1,23 @@
 // Issue 8: dispatch sends creatures away for minutes, counts down, pays gold (level scale, invention
 // bonus) and maybe candy, or returns them unpaid when called back; it lasts over a restart.
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class DispatchTests
 {
-	static App app;
+	static App app => App.Instance;
 
 	// Account level 10 (two may go for up to 10 minutes) with a level-23 Newbie (2 gold a minute,
 	// scale 2) and a level-16 Brute (18 a minute, scale 2); the second dispatch invention (+20%).
-	static LobbyPage toLobby(string dataPath = null) {
-		app = Game.Start(dataPath);
-		Game.RunUntil(() => Game.IsActive("Scene_Title/StartButton"), 60f);
-		UserProperty up = app.UserProperty;
-		if (dataPath == null) {
+	static void toLobby() {
+		Game.Start();
+		Game.ToLobby(up => {
 			up.AccountLevel = 10;
 			up.ZombieList[1].ZombieID = 103;
 			up.ZombieLevelDic[101] = 23;
 			up.ZombieLevelDic[103] = 16;
 			up.InventionLevelDic[eInvention.AddDispatchReward] = 2;
-			app.GameData.RefreshStatusValues();
-		}
-		return Game.ToLobby();
-	}
-
-	static string text(string path) {
-		return Player.Find(path).GetComponent<Text>().text;
+		});
 	}
 
 	// Opens the window, chooses both creatures, sets the minutes and sends them.
@@ -36,7 +27,7 @@ public class DispatchTests
 		Game.Click("DispatchZombie2");
 		Game.Click("DispatchZombie1");
 		Game.Click("DispatchZombie1");
-		Assert.Equal("2/2", text("Scene_Lobby/DispatchUI/ChosenCount"));
+		Assert.Equal("2/2", Game.Text("Scene_Lobby/DispatchUI/ChosenCount"));
 		for (int i = 0; i < minutesDown; i++)
 			Game.Click("MinuteDownBttn");
 		Game.Click("Scene_Lobby/DispatchUI/GoButton");
@@ -57,7 +48,7 @@ public class DispatchTests
 		send(1);
 		Assert.False(Game.IsActive("Scene_Lobby/DispatchUI"));
 		assertAway(true);
-		Assert.StartsWith("00:08:5", text("Scene_Lobby/DispatchRemainTime"));
+		Assert.StartsWith("00:08:5", Game.Text("Scene_Lobby/DispatchRemainTime"));
 
 		Player.Run(9 * 60 - 5);
 		Assert.Equal(gold, app.UserProperty.Gold.Value);
@@ -66,11 +57,11 @@ public class DispatchTests
 		Game.RunUntil(() => Game.IsActive("Scene_Lobby/DispatchCompleteUI"), 10f, "the complete window");
 		Assert.False(Game.IsActive("Scene_Lobby/DispatchCancelUI"));
 		// (2×2 + 18×2) × 9 minutes = 360, bonus 20% = 72.
-		Assert.Equal("360", text("Scene_Lobby/DispatchCompleteUI/Gold"));
-		Assert.Equal("72", text("Scene_Lobby/DispatchCompleteUI/BonusGold"));
+		Assert.Equal("360", Game.Text("Scene_Lobby/DispatchCompleteUI/Gold"));
+		Assert.Equal("72", Game.Text("Scene_Lobby/DispatchCompleteUI/BonusGold"));
 		Assert.Equal(gold + 432, app.UserProperty.Gold.Value);
 		Player.Run(3f);
-		Assert.Equal(app.Lang.Gold(gold + 432, false), text("Scene_Lobby/GoldText"));
+		Assert.Equal(app.Lang.Gold(gold + 432, false), Game.Text("Scene_Lobby/GoldText"));
 		// Candy, when it comes, is 1 to 3 for 9 minutes and shown.
 		long candy = app.UserProperty.Gem.Value - gem;
 		Assert.InRange(candy, 0, 3);
@@ -115,15 +106,17 @@ public class DispatchTests
 		app.UserProperty.SaveAllData();
 		string data = Game.DataPath;
 
-		toLobby(data);
+		Game.Start(data);
+		Game.ToLobby();
 		assertAway(true);
 		Assert.True(Game.IsActive("Scene_Lobby/DispatchRemainTime"));
 
-		app = Game.Start(data);
-		Game.RunUntil(() => Game.IsActive("Scene_Title/StartButton"), 60f);
-		app.UserProperty.Dispatch.ScheduledFinishTime = app.CurrentTime.AddMinutes(-1);
-		long gold = app.UserProperty.Gold.Value;
-		Game.ToLobby();
+		Game.Start(data);
+		long gold = 0;
+		Game.ToLobby(up => {
+			up.Dispatch.ScheduledFinishTime = app.CurrentTime.AddMinutes(-1);
+			gold = up.Gold.Value;
+		});
 		Assert.True(Game.IsActive("Scene_Lobby/DispatchCompleteUI"));
 		Assert.Equal(gold + 480, app.UserProperty.Gold.Value);
 		assertAway(false);

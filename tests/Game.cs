@@ -57,13 +57,24 @@ public static class Game
 		Player.Frame();
 	}
 
-	/// <summary>From the boot scene through the title to a loaded lobby.</summary>
-	public static LobbyPage ToLobby() {
+	/// <summary>From the boot scene through the title to a loaded lobby; setup first sets the
+	/// user's values at the title, as a load would have them.</summary>
+	public static LobbyPage ToLobby(Action<UserProperty> setup = null) {
 		RunUntil(() => IsActive("Scene_Title/StartButton"), 60f, "the start button");
+		if (setup != null) {
+			setup(App.Instance.UserProperty);
+			App.Instance.GameData.RefreshStatusValues();
+		}
 		Click("Scene_Title/StartButton");
 		RunUntil(() => IsActive("Scene_Lobby/NewbieButton"), 30f, "the lobby");
 		Player.Run(2f);
 		return (LobbyPage)App.Instance.CurrentPage;
+	}
+
+	/// <summary>The text of the active object at path; null when there is none.</summary>
+	public static string Text(string path) {
+		GameObject go = Player.Find(path);
+		return go == null ? null : go.GetComponent<UnityEngine.UI.Text>().text;
 	}
 
 	public static T Field<T>(object target, string name) {

@@ -6,15 +6,12 @@ using Xunit;
 
 public class LobbyWiringTests
 {
-	static App app;
+	static App app => App.Instance;
 
+	// Dispatch opens at account level 10, the showdown after stage 50.
 	static LobbyPage toLobby() {
-		app = Game.Start();
-		Game.RunUntil(() => Game.IsActive("Scene_Title/StartButton"), 60f);
-		// Dispatch opens at account level 10, the showdown after stage 50.
-		app.UserProperty.AccountLevel = 10;
-		app.UserProperty.MaxClearedStage = 51;
-		return Game.ToLobby();
+		Game.Start();
+		return Game.ToLobby(u => { u.AccountLevel = 10; u.MaxClearedStage = 51; });
 	}
 
 	// Clicks the button; the panel is open and exactly one close action waits for the back key.

@@ -4,25 +4,12 @@ using System.Linq;
 using GameServices;
 using UniRx;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class PanelTests
 {
-	static App app;
-	static UserProperty up;
-
-	static LobbyPage toLobby(Action setup = null) {
-		app = Game.Start();
-		Game.RunUntil(() => Game.IsActive("Scene_Title/StartButton"), 60f);
-		up = app.UserProperty;
-		setup?.Invoke();
-		return Game.ToLobby();
-	}
-
-	static string text(string path) {
-		return Player.Find(path).GetComponent<Text>().text;
-	}
+	static App app => App.Instance;
+	static UserProperty up => App.Instance.UserProperty;
 
 	static void back() {
 		Player.PressKey(KeyCode.Escape);
@@ -31,11 +18,13 @@ public class PanelTests
 
 	[Fact]
 	public void AchievementPastItsGoalPaysItsGemsOnce() {
-		LobbyPage page = toLobby(() => up.AchievementStatusDic[eAchieveItem.SpendGold] = 4800);
+		Game.Start();
+		LobbyPage page = Game.ToLobby(u => u.AchievementStatusDic[eAchieveItem.SpendGold] = 4800);
 		Assert.False(page.Bind.NoticeRewardAchieve.activeSelf);
-		// Spending counts toward it; a refused spend does not.
+		// Spending counts toward it; a refused spend does not, and says why.
 		Assert.True(app.ChangeGold(-300, false, false));
-		Assert.False(app.ChangeGold(-1000000, false, false));
+		Assert.False(app.ChangeGold(-1000000, false, true));
+		Assert.Equal(app.Lang.Word(1000201), app.Splash.Message.text);
 		Game.Click("RewardsButton");
 		Player.Run(0.5f);
 		UIAchievementItem item = page.Bind.AchieveUI.Item.Single(i => i.Type == eAchieveItem.SpendGold);
@@ -56,13 +45,14 @@ public class PanelTests
 
 	[Fact]
 	public void StageSelectOpensStagesUpToBestClearedAndStartsTheChosenOne() {
-		LobbyPage page = toLobby(() => up.MaxClearedStage = 60);
+		Game.Start();
+		LobbyPage page = Game.ToLobby(u => u.MaxClearedStage = 60);
 		Game.Click("ToBattleButton");
 		Player.Run(1f);
 		const string line2 = "Scene_Lobby/StageSelectUI/Line (3)/";
-		Assert.Equal("51", text(line2 + "Items0/StageText"));
+		Assert.Equal("51", Game.Text(line2 + "Items0/StageText"));
 		Assert.False(Game.IsActive(line2 + "Items0/LockIcon"));
-		Assert.Equal("61", text(line2 + "Item (2)/StageText"));
+		Assert.Equal("61", Game.Text(line2 + "Item (2)/StageText"));
 		Assert.True(Game.IsActive(line2 + "Item (2)/LockIcon"));
 		Game.Click(line2 + "Item (2)/SelectButton");
 		Player.Run(1f);
@@ -72,7 +62,7 @@ public class PanelTests
 		Game.RunUntil(() => Game.IsActive("Scene_Battle/StageCount"), 10f, "the battle");
 		Assert.IsType<BattlePage>(app.CurrentPage);
 		Assert.Equal(51, app.GameData.RequestStartStage);
-		Assert.Equal("51", text("Scene_Battle/StageCount"));
+		Assert.Equal("51", Game.Text("Scene_Battle/StageCount"));
 		Assert.Empty(app.BackKeyExecute);
 
 		Game.Click("ExitGameBttn");
@@ -83,14 +73,15 @@ public class PanelTests
 
 	[Fact]
 	public void ShowdownMasksStagesClearedThisPeriodAndStartsAnother() {
-		LobbyPage page = toLobby(() => {
+		Game.Start();
+		LobbyPage page = Game.ToLobby(u => {
 			up.MaxClearedStage = 60;
 			up.CoolTimeDic[eCoolTime.ShowdownClose] = app.CurrentTime.AddHours(12);
 			up.ShowdownClearDateDic[111] = app.CurrentTime.AddHours(-1);
 			up.ShowdownClearDateDic[121] = app.CurrentTime.AddHours(-13);
 		});
 		const string window = "Scene_Lobby/ShowdownWindow/";
-		Assert.StartsWith("11:59:", text("Scene_Lobby/ShowdownButton/RemainTime"));
+		Assert.StartsWith("11:59:", Game.Text("Scene_Lobby/ShowdownButton/RemainTime"));
 		Game.Click("Scene_Lobby/ShowdownButton/Button");
 		Player.Run(1f);
 		Assert.Equal(app.GameData.ShowdownStageIDs, page.Bind.ShowdownWindow.Items.Select(i => i.StartStageID));
@@ -106,16 +97,17 @@ public class PanelTests
 		Game.Click("Scene_Lobby/ShowdownButton/Button");
 		Player.Run(1f);
 		Assert.False(Game.IsActive(window + "Item (2)/ClearMask"));
-		Assert.StartsWith("23:59:", text("Scene_Lobby/ShowdownButton/RemainTime"));
+		Assert.StartsWith("23:59:", Game.Text("Scene_Lobby/ShowdownButton/RemainTime"));
 		Game.Click("Showdown121");
 		Game.RunUntil(() => Game.IsActive("Scene_Battle/StageCount"), 10f, "the showdown");
 		Assert.IsType<ShowdownPage>(app.CurrentPage);
-		Assert.Equal("121", text("Scene_Battle/StageCount"));
+		Assert.Equal("121", Game.Text("Scene_Battle/StageCount"));
 	}
 
 	[Fact]
 	public void LibrariesPayEachRewardOnce() {
-		LobbyPage page = toLobby(() => {
+		Game.Start();
+		LobbyPage page = Game.ToLobby(u => {
 			up.ZombieMakeCountDic[102] = 1;
 			up.MonsterKillCountDic[3001] = 2;
 		});
@@ -145,21 +137,22 @@ public class PanelTests
 		Assert.False(page.Bind.RewardNoticeIcon.activeSelf);
 
 		// Taken stays taken.
-		app = Game.Start(Game.DataPath);
+		Game.Start(Game.DataPath);
 		page = Game.ToLobby();
 		Assert.False(page.Bind.RewardNoticeIcon.activeSelf);
 	}
 
 	[Fact]
 	public void QuestReportOptionNoticeAndStandInLineDoWhatTheirHandlersWrite() {
-		LobbyPage page = toLobby(() => {
+		Game.Start();
+		LobbyPage page = Game.ToLobby(u => {
 			foreach (int id in app.GameData.ZombieDic.Keys.Where(id => id < 110))
 				up.ZombieMakeCountDic[id] = 1;
 			up.MonsterKillCountDic[2001] = 3;
 		});
 		Game.Click("QuestButton");
 		Player.Run(1f);
-		Assert.Equal(app.Lang.Word(110), text("Scene_Lobby/QuestUI/QuestName"));
+		Assert.Equal(app.Lang.Word(110), Game.Text("Scene_Lobby/QuestUI/QuestName"));
 		back();
 		up.ZombieMakeCountDic[110] = 1;
 		Game.Click("QuestButton");
@@ -168,10 +161,10 @@ public class PanelTests
 		back();
 
 		Game.Click("ReportButton");
-		Assert.Equal("2", text("Scene_Lobby/ReportUI/ZombieCount"));
-		Assert.Equal("10", text("Scene_Lobby/ReportUI/MadeCount"));
-		Assert.Equal("3", text("Scene_Lobby/ReportUI/KillCount"));
-		Assert.Equal(up.MaxClearedStage.ToString(), text("Scene_Lobby/ReportUI/BestStage"));
+		Assert.Equal("2", Game.Text("Scene_Lobby/ReportUI/ZombieCount"));
+		Assert.Equal("10", Game.Text("Scene_Lobby/ReportUI/MadeCount"));
+		Assert.Equal("3", Game.Text("Scene_Lobby/ReportUI/KillCount"));
+		Assert.Equal(up.MaxClearedStage.ToString(), Game.Text("Scene_Lobby/ReportUI/BestStage"));
 		back();
 
 		Game.Click("ConfigButton");
@@ -194,7 +187,7 @@ public class PanelTests
 		back();
 
 		Game.Call(page, "OnClick_NoticeButton", Unit.Default);
-		Assert.Equal("Notice", text("App/PopupWindow/Title"));
+		Assert.Equal("Notice", Game.Text("App/PopupWindow/Title"));
 		Game.Click("App/PopupWindow/ButtonRow/MButton");
 		Assert.False(Game.IsActive("App/PopupWindow"));
 
@@ -206,7 +199,7 @@ public class PanelTests
 
 	[Fact]
 	public void GameServicesNeedTheNetwork() {
-		app = Game.Start(null, "UNITY_REACHABILITY=none");
+		Game.Start(null, "UNITY_REACHABILITY=none");
 		Game.RunUntil(() => Game.IsActive("App/PopupWindow/ButtonRow/RButton"), 30f, "the network popup");
 		Game.Click("App/PopupWindow/ButtonRow/RButton");
 		Game.ToLobby();

@@ -8,23 +8,9 @@ using Xunit;
 
 public class ProductionTests
 {
-	App app;
-	UserProperty up;
-	LobbyPage page;
-
-	void start(Action beforeLobby = null, string dataPath = null, params string[] settings) {
-		app = Game.Start(dataPath, settings);
-		Game.RunUntil(() => Game.IsActive("Scene_Title/StartButton"), 60f);
-		up = app.UserProperty;
-		if (beforeLobby != null)
-			beforeLobby();
-		page = Game.ToLobby();
-	}
-
-	string text(string path) {
-		GameObject go = Player.Find(path);
-		return go == null ? null : go.GetComponent<Text>().text;
-	}
+	static App app => App.Instance;
+	static UserProperty up => App.Instance.UserProperty;
+	static LobbyPage page => (LobbyPage)App.Instance.CurrentPage;
 
 	int count { get { return app.GetCurrentZombies().Count; } }
 
@@ -42,14 +28,16 @@ public class ProductionTests
 
 	[Fact]
 	public void LobbyLoadsSavedCreaturesCountersAndBuffs() {
-		start();
+		Game.Start();
+		Game.ToLobby();
 		Game.Click("NewbieButton");
 		up.NewbieTimer = 0;
 		up.CoolTimeDic[eCoolTime.ADGoldBuff] = app.CurrentTime.AddHours(1);
 		up.SaveAllData();
-		start(null, Game.DataPath);
-		Assert.Equal("3", text("Scene_Lobby/CurrentZomCountText"));
-		Assert.Equal("2", text("Scene_Lobby/CurrentStackText"));
+		Game.Start(Game.DataPath);
+		Game.ToLobby();
+		Assert.Equal("3", Game.Text("Scene_Lobby/CurrentZomCountText"));
+		Assert.Equal("2", Game.Text("Scene_Lobby/CurrentStackText"));
 		Assert.Equal(new[] { 101, 101, 101 }, app.GetCurrentZombies().Select(z => z.ZombieID));
 		Assert.All(app.GetCurrentZombies(), z => Assert.Equal(ePawnState.Lobby_Stroll, state(z)));
 		Assert.True(Game.IsActive("Scene_Lobby/BuffIconGold"));
@@ -58,11 +46,12 @@ public class ProductionTests
 
 	[Fact]
 	public void NewbieButtonRollsOutOrPlaysEmptyOrSaysFull() {
-		start();
+		Game.Start();
+		Game.ToLobby();
 		Game.Click("NewbieButton");
 		Assert.Equal(3, count);
 		Assert.Equal(2, up.NewbieStackCount);
-		Assert.Equal("3", text("Scene_Lobby/CurrentZomCountText"));
+		Assert.Equal("3", Game.Text("Scene_Lobby/CurrentZomCountText"));
 		Zombie newbie = app.GetCurrentZombies().Last();
 		Assert.Equal(ePawnState.Lobby_Create, state(newbie));
 		Game.RunUntil(() => state(newbie) == ePawnState.Lobby_Stroll, 10f, "the newbie to stroll");
@@ -79,12 +68,13 @@ public class ProductionTests
 		Game.Click("NewbieButton");
 		Assert.Equal(10, count);
 		Assert.Equal(13, up.NewbieStackCount);
-		Assert.Equal(app.Lang.Indexing(eText.MaxInventoryZombieNoti), text("App/Splash/Message"));
+		Assert.Equal(app.Lang.Indexing(eText.MaxInventoryZombieNoti), Game.Text("App/Splash/Message"));
 	}
 
 	[Fact]
 	public void StackRefillsEachProductionPeriodUpToTheMaximum() {
-		start();
+		Game.Start();
+		Game.ToLobby();
 		Assert.Equal(10f, app.GameData.NewbieProductTime);
 		up.NewbieStackCount = 3;
 		up.NewbieTimer = 0;
@@ -92,7 +82,7 @@ public class ProductionTests
 		Assert.Equal(3, up.NewbieStackCount);
 		Player.Run(0.4f);
 		Assert.Equal(4, up.NewbieStackCount);
-		Assert.Equal("4", text("Scene_Lobby/CurrentStackText"));
+		Assert.Equal("4", Game.Text("Scene_Lobby/CurrentStackText"));
 		Player.Run(10f);
 		Assert.Equal(5, up.NewbieStackCount);
 		Player.Run(30f);
@@ -102,7 +92,8 @@ public class ProductionTests
 
 	[Fact]
 	public void AutoProductionMakesACreatureEachPeriodUntilPaused() {
-		start();
+		Game.Start();
+		Game.ToLobby();
 		Assert.False(Game.IsActive("Scene_Lobby/AutoProductObj"));
 		buy(eProductFirmType.AutoProductTime);
 		Assert.True(Game.IsActive("Scene_Lobby/AutoProductObj"));
@@ -112,14 +103,14 @@ public class ProductionTests
 		Assert.Equal(2, count);
 		Game.RunUntil(() => Game.IsActive("Scene_Lobby/AutoProductMsg"), 0.5f);
 		Assert.Equal(3, count);
-		Assert.Equal(app.Lang.Word(10010), text("Scene_Lobby/AutoProductMsg"));
+		Assert.Equal(app.Lang.Word(10010), Game.Text("Scene_Lobby/AutoProductMsg"));
 
 		// No stack: the period passes with its message and no creature.
 		up.NewbieStackCount = 0;
 		up.NewbieTimer = -1000;
 		Player.Run(2f);
 		Game.RunUntil(() => Game.IsActive("Scene_Lobby/AutoProductMsg"), 20f);
-		Assert.Equal(app.Lang.Word(10011), text("Scene_Lobby/AutoProductMsg"));
+		Assert.Equal(app.Lang.Word(10011), Game.Text("Scene_Lobby/AutoProductMsg"));
 		Assert.Equal(3, count);
 
 		up.NewbieStackCount = 5;
@@ -131,7 +122,8 @@ public class ProductionTests
 
 	[Fact]
 	public void AutoCompositeMergesPaysOrSaysWhyNot() {
-		start();
+		Game.Start();
+		Game.ToLobby();
 		buy(eProductFirmType.AutoCompositeTime);
 		Text msg = page.Bind.AutoCompositeMsg;
 		Action period = () => {
@@ -146,7 +138,7 @@ public class ProductionTests
 		Assert.Equal(new[] { 102 }, app.GetCurrentZombies().Select(z => z.ZombieID));
 		Assert.Equal(new[] { 102 }, up.ZombieList.Select(z => z.ZombieID));
 		Assert.Equal(gold - app.GameData.ZombieDic[101].CompositeCost, up.Gold.Value);
-		Assert.Equal("1", text("Scene_Lobby/CurrentZomCountText"));
+		Assert.Equal("1", Game.Text("Scene_Lobby/CurrentZomCountText"));
 		// The first of its kind is announced, with its reward.
 		Game.RunUntil(() => Game.IsActive("Scene_Lobby/NewZombieArriveUI"), 2f);
 		Game.Click("Scene_Lobby/NewZombieArriveUI/CloseButton");
@@ -170,7 +162,8 @@ public class ProductionTests
 
 	[Fact]
 	public void OverloadSpeedsProductionWhileItLasts() {
-		start();
+		Game.Start();
+		Game.ToLobby();
 		up.Gem.Value = 1000;
 		int made = up.ZombieMakeCountDic[101];
 		buy(eProductFirmType.Overload);
@@ -182,7 +175,8 @@ public class ProductionTests
 		Assert.True(up.ZombieMakeCountDic[102] >= 1);
 		// A saved overload goes on in the next lobby, and ends.
 		up.SaveAllData();
-		start(null, Game.DataPath);
+		Game.Start(Game.DataPath);
+		Game.ToLobby();
 		Assert.True(CommonResources.IsInOverloadProcess);
 		Player.Run(60f);
 		Assert.False(CommonResources.IsInOverloadProcess);
@@ -194,7 +188,8 @@ public class ProductionTests
 
 	[Fact]
 	public void CreatureDroppedOnTheTrashIsDeletedAfterConfirmation() {
-		start(() => up.ProductLevelDic[eProductFirmType.DeadlyMachineUpgrade] = 1);
+		Game.Start();
+		Game.ToLobby(u => u.ProductLevelDic[eProductFirmType.DeadlyMachineUpgrade] = 1);
 		UIZombieTrash trash = page.Bind.ZombieTrash;
 		Assert.True(trash.gameObject.activeInHierarchy);
 		Zombie zom = app.GetCurrentZombies()[0];
@@ -225,14 +220,15 @@ public class ProductionTests
 		Assert.Single(up.ZombieList);
 		Assert.Single(app.GetCurrentZombies());
 		Assert.False(zom.gameObject.activeSelf);
-		Assert.Equal("1", text("Scene_Lobby/CurrentZomCountText"));
+		Assert.Equal("1", Game.Text("Scene_Lobby/CurrentZomCountText"));
 		Assert.Null(app.CurrentPickedZombie);
 		Assert.True(app.IsZombieTouchEnabled);
 	}
 
 	[Fact]
 	public void CreatorSelectorSwitchesTheTypeWithItsOneTimeTutorial() {
-		start();
+		Game.Start();
+		Game.ToLobby();
 		Assert.False(Game.IsActive("Scene_Lobby/CreateSelector"));
 		buy(eProductFirmType.DeadlyMachineUpgrade);
 		int upgraded = app.GameData.NewbieID;
@@ -254,7 +250,8 @@ public class ProductionTests
 		Assert.True(up.TutorialCreatorUpgrade);
 		Assert.False(Game.IsActive("Scene_Lobby/CreateSelctorTutorial"));
 		up.SaveAllData();
-		start(null, Game.DataPath);
+		Game.Start(Game.DataPath);
+		Game.ToLobby();
 		Assert.True(Game.IsActive("Scene_Lobby/CreateSelector/UpgradeZombieIcon"));
 		Assert.False(Game.IsActive("Scene_Lobby/CreateSelctorTutorial"));
 	}
@@ -262,7 +259,8 @@ public class ProductionTests
 	[Fact]
 	public void WakeUpCreditsTheTimeAwayOnDevicesOnly() {
 		foreach (string platform in new[] { "android", "editor" }) {
-			start(null, null, "UNITY_PLATFORM=" + platform);
+			Game.Start(null, "UNITY_PLATFORM=" + platform);
+			Game.ToLobby();
 			up.NewbieStackCount = 0;
 			up.NewbieTimer = -1000;
 			up.SaveAllData();
@@ -271,7 +269,7 @@ public class ProductionTests
 			Player.SendApplicationPause(false);
 			Assert.Equal(platform == "android" ? 3 : 0, up.NewbieStackCount);
 			if (platform == "android")
-				Assert.Equal("3", text("Scene_Lobby/CurrentStackText"));
+				Assert.Equal("3", Game.Text("Scene_Lobby/CurrentStackText"));
 		}
 	}
 }

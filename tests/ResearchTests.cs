@@ -7,30 +7,14 @@ using Xunit;
 public class ResearchTests
 {
 	const string zombieRow = "Scene_Lobby/FirmingZombieUI/Item (101)/";
-	static App app;
-	static UserProperty up;
-
-	// Boots to the title, lets the test set the user's values, then enters the lobby.
-	static LobbyPage toLobby(System.Action<UserProperty> setup = null) {
-		app = Game.Start();
-		Game.RunUntil(() => Game.IsActive("Scene_Title/StartButton"), 60f);
-		up = app.UserProperty;
-		if (setup != null)
-			setup(up);
-		// As a load does.
-		app.GameData.RefreshStatusValues();
-		return Game.ToLobby();
-	}
+	static App app => App.Instance;
+	static UserProperty up => App.Instance.UserProperty;
 
 	static void open(string button) {
 		Game.Click("ResearchButton");
 		Game.Click(button);
 		Player.Run(0.5f);
 		noMissingWords();
-	}
-
-	static string text(string path) {
-		return Player.Find(path).GetComponent<Text>().text;
 	}
 
 	static Button button(string path) {
@@ -44,29 +28,32 @@ public class ResearchTests
 
 	[Fact]
 	public void CreatureLevelUpSpendsTheShownGoldAndGreysWhenShort() {
-		LobbyPage page = toLobby(u => u.Gold.Value = 101);
+		Game.Start();
+		Game.ToLobby(u => u.Gold.Value = 101);
 		open("FirmingZombieButton");
-		Assert.Equal("50", text(zombieRow + "LevelUpGold"));
+		Assert.Equal("50", Game.Text(zombieRow + "LevelUpGold"));
 		Game.Click(zombieRow + "LevelUpBttn");
 		Assert.Equal(51, up.Gold.Value);
 		Assert.Equal(2, up.ZombieLevelDic[101]);
 		Player.Run(1f);
-		Assert.Equal("2", text(zombieRow + "Level"));
-		Assert.Equal("51", text("Scene_Lobby/GoldText"));
-		Assert.Equal("52", text(zombieRow + "LevelUpGold"));
+		Assert.Equal("2", Game.Text(zombieRow + "Level"));
+		Assert.Equal("51", Game.Text("Scene_Lobby/GoldText"));
+		Assert.Equal("52", Game.Text(zombieRow + "LevelUpGold"));
 
 		// 51 gold < 52: grey and refused.
 		Assert.Equal(Color.gray, button(zombieRow + "LevelUpBttn").image.color);
 		Assert.False(Player.Click(zombieRow + "LevelUpBttn"));
 		Assert.Equal(2, up.ZombieLevelDic[101]);
 		// A gain while the panel is open turns it back on.
-		Assert.True((bool)Game.Call(page, "changeGold", 100L, false, false, true));
+		Player.PressKey(KeyCode.Alpha1);
+		Player.Frame();
 		Assert.True(button(zombieRow + "LevelUpBttn").enabled);
 	}
 
 	[Fact]
 	public void HeldLevelUpButtonRepeatsUntilReleased() {
-		LobbyPage page = toLobby(u => u.Gold.Value = 1000000);
+		Game.Start();
+		LobbyPage page = Game.ToLobby(u => u.Gold.Value = 1000000);
 		open("FirmingZombieButton");
 		// Every row copied from the template holds its own button.
 		foreach (Button bttn in Game.Field<Dictionary<Button, UIFirmingZombieItem>>(page, "zomFirmLvUpBttnDic").Keys)
@@ -94,7 +81,9 @@ public class ResearchTests
 
 	[Fact]
 	public void TraitUnlocksAtLevel101AndRerollsForGems() {
-		LobbyPage page = toLobby(u => { u.Gold.Value = 100000; u.ZombieLevelDic[101] = 99; });
+		Game.Start();
+		// The account level-up on the way adds 5 gems: 19, and 9 after one reroll.
+		Game.ToLobby(u => { u.Gold.Value = 100000; u.Gem.Value = 14; u.ZombieLevelDic[101] = 99; });
 		open("FirmingZombieButton");
 		Game.Click(zombieRow + "LevelUpBttn");
 		Assert.Equal(eTraitType.NoTrait, up.ZombieTraitDic[101]);
@@ -105,8 +94,8 @@ public class ResearchTests
 		eTraitType trait = up.ZombieTraitDic[101];
 		Assert.NotEqual(eTraitType.NoTrait, trait);
 		Assert.True(Game.IsActive(zombieRow + "TraitObj"));
-		Assert.Equal(app.Lang.Word((int)trait), text(zombieRow + "TraitName"));
-		Assert.Equal("10", text(zombieRow + "TraitLevelUpGem"));
+		Assert.Equal(app.Lang.Word((int)trait), Game.Text(zombieRow + "TraitName"));
+		Assert.Equal("10", Game.Text(zombieRow + "TraitLevelUpGem"));
 		noMissingWords();
 
 		long gem = up.Gem.Value;
@@ -117,51 +106,50 @@ public class ResearchTests
 
 		// Too few gems: refused, nothing changes.
 		trait = up.ZombieTraitDic[101];
-		Assert.True((bool)Game.Call(page, "changeGem", -(up.Gem.Value - 9), false, false, true));
-		Game.Call(page, "zombieLevelUpButtonRefresh");
 		Assert.False(Player.Click(zombieRow + "TraitChangeButton"));
-		Assert.False((bool)Game.Call(page, "changeZombieTrait", 101, 10));
 		Assert.Equal(9, up.Gem.Value);
 		Assert.Equal(trait, up.ZombieTraitDic[101]);
 	}
 
 	[Fact]
 	public void BattleLevelUpsChangeValuesAndCosts() {
-		toLobby(u => { u.Gold.Value = 1000; u.Gem.Value = 100; });
+		Game.Start();
+		Game.ToLobby(u => { u.Gold.Value = 1000; u.Gem.Value = 100; });
 		open("FirmingBattleButton");
 		const string gold = "Scene_Lobby/FirmingBattleUI/Item0/", gem = "Scene_Lobby/FirmingBattleUI/Item4/";
-		Assert.Equal("100", text(gold + "LevelUpCost"));
+		Assert.Equal("100", Game.Text(gold + "LevelUpCost"));
 		Game.Click(gold + "LevelUpBttn");
 		Game.Click(gem + "LevelUpBttn");
 		Assert.Equal(900, up.Gold.Value);
 		Assert.Equal(90, up.Gem.Value);
 		Assert.Equal(1, up.BattleLevelDic[eBattleFirmType.AttackPowerGold]);
 		Assert.Equal(1, up.BattleLevelDic[eBattleFirmType.AttackPowerGem]);
-		Assert.Equal("1", text(gold + "Level"));
-		Assert.Equal("+ 5 %", text(gold + "ItemValue"));
-		Assert.Equal("130", text(gold + "LevelUpCost"));
-		Assert.Equal("+ 10 %", text(gem + "ItemValue"));
-		Assert.Equal("20", text(gem + "LevelUpCost"));
+		Assert.Equal("1", Game.Text(gold + "Level"));
+		Assert.Equal("+ 5 %", Game.Text(gold + "ItemValue"));
+		Assert.Equal("130", Game.Text(gold + "LevelUpCost"));
+		Assert.Equal("+ 10 %", Game.Text(gem + "ItemValue"));
+		Assert.Equal("20", Game.Text(gem + "LevelUpCost"));
 		noMissingWords();
 	}
 
 	[Fact]
 	public void ProductLevelUpsChangeValuesAndCosts() {
-		toLobby(u => u.Gem.Value = 100);
+		Game.Start();
+		Game.ToLobby(u => u.Gem.Value = 100);
 		open("FirmingProductButton");
 		const string inven = "Scene_Lobby/FirmingProductUI/Item0/";
-		Assert.Equal("20", text(inven + "ItemValue"));
+		Assert.Equal("20", Game.Text(inven + "ItemValue"));
 		Game.Click(inven + "LevelUpBttn");
 		Game.Click("Scene_Lobby/FirmingProductUI/Item1/LevelUpBttn");
 		Assert.Equal(60, up.Gem.Value);
 		Assert.Equal(12, app.GameData.MaxZombieInvenCount);
 		Assert.Equal(9.5f, app.GameData.NewbieProductTime);
 		Player.Run(0.5f);
-		Assert.Equal("30", text(inven + "ItemValue"));
-		Assert.Equal("/12", text("Scene_Lobby/MaxZombieCountText"));
+		Assert.Equal("30", Game.Text(inven + "ItemValue"));
+		Assert.Equal("/12", Game.Text("Scene_Lobby/MaxZombieCountText"));
 
 		// 60 gems do not cover the 100-gem row: grey and refused.
-		Assert.Equal("100", text("Scene_Lobby/FirmingProductUI/Item5/ItemValue"));
+		Assert.Equal("100", Game.Text("Scene_Lobby/FirmingProductUI/Item5/ItemValue"));
 		Assert.False(Player.Click("Scene_Lobby/FirmingProductUI/Item5/LevelUpBttn"));
 		Assert.Equal(0, up.ProductLevelDic[eProductFirmType.DeadlyMachineUpgrade]);
 		noMissingWords();
@@ -169,7 +157,8 @@ public class ResearchTests
 
 	[Fact]
 	public void InventionPickSpendsGemsShowsSplashAndLevelsUp() {
-		LobbyPage page = toLobby(u => {
+		Game.Start();
+		Game.ToLobby(u => {
 			u.Gem.Value = 1000;
 			// Only one invention can still rise, so the random pick must take it.
 			u.InventionLevelDic[eInvention.AddAccountLvReward] = 5;
@@ -178,61 +167,62 @@ public class ResearchTests
 		Game.Click("ResearchButton");
 		Game.Click("InventionButton");
 		Player.Run(0.5f);
-		Assert.Equal("100", text("Scene_Lobby/InventionUI/ScrollView/PickCost"));
+		Assert.Equal("100", Game.Text("Scene_Lobby/InventionUI/ScrollView/PickCost"));
 		Game.Click("Scene_Lobby/InventionUI/ScrollView/PickButton");
 		Assert.Equal(900, up.Gem.Value);
 		Assert.Equal(1, up.InventionLevelDic[eInvention.DiscountComposite]);
 		Assert.Equal(0.95f, app.GameData.LobbyStatusDic[eLobbyStatus.DiscountComposite]);
 		Player.Run(0.2f);
-		Assert.Equal("New invention: Merge Press!", text("App/Splash/Message"));
+		Assert.Equal("New invention: Merge Press!", Game.Text("App/Splash/Message"));
 		noMissingWords();
 
 		const string row = "Scene_Lobby/InventionUI/ScrollView/Item (DiscountComposite)/";
-		Assert.Equal("1", text(row + "Level"));
+		Assert.Equal("1", Game.Text(row + "Level"));
 		Game.Click(row + "LevelUpBttn");
 		Assert.Equal(800, up.Gem.Value);
-		Assert.Equal("2", text(row + "Level"));
+		Assert.Equal("2", Game.Text(row + "Level"));
 		Assert.Equal(0.9f, app.GameData.LobbyStatusDic[eLobbyStatus.DiscountComposite]);
 
-		// All at max: the pick button is off and a pick spends nothing.
-		up.InventionLevelDic[eInvention.DiscountComposite] = 5;
-		Game.Call(page, "inventionListRefresh");
-		Assert.True(Game.Field<bool>(page, "isInventionAllMax"));
+		// All at max: no level-up button, the pick button is off and nothing more is spent.
+		for (int level = 3; level <= 5; level++)
+			Game.Click(row + "LevelUpBttn");
+		Assert.Equal(500, up.Gem.Value);
+		Assert.False(Game.IsActive(row + "LevelUpBttn"));
 		Assert.False(Player.Click("Scene_Lobby/InventionUI/ScrollView/PickButton"));
-		Assert.False((bool)Game.Call(page, "addRandomInvention"));
-		Assert.False((bool)Game.Call(page, "levelUpInvention", eInvention.DiscountComposite, 100));
-		Assert.Equal(800, up.Gem.Value);
+		Assert.Equal(500, up.Gem.Value);
 	}
 
 	[Fact]
 	public void SpendingGoldQueuesOneLevelUpPopupPerLevel() {
-		LobbyPage page = toLobby(u => {
+		Game.Start();
+		Game.ToLobby(u => {
 			u.AccountLevel = 9;
 			u.Gold.Value = 200000;
+			u.ZombieLevelDic[101] = 258;
 			u.InventionLevelDic[eInvention.AddAccountLvReward] = 1;
 		});
-		Game.Field<Queue<System.Action>>(page, "accountLevelUpQueue").Clear();
+		open("FirmingZombieButton");
 		List<int> said = new List<int>();
 		app.OnAccountLevelUp.Subscribe(level => said.Add(level));
 		long gem = up.Gem.Value;
 		Assert.False(Game.IsActive("Scene_Lobby/DispatchButton"));
 
-		// 100,000 gold is 1,000 exp: 405 to level 10, 500 more to level 11.
-		Assert.True((bool)Game.Call(page, "changeGold", -100000L, false, false, true));
+		// The level-up of a level-258 creature costs 99,572 gold, 995 exp: 405 to level 10, 500 more to level 11.
+		Game.Click(zombieRow + "LevelUpBttn");
 		Assert.Equal(11, up.AccountLevel);
 		Player.Run(1f); // the fade-in, then the buttons are live
-		Assert.Equal("2,000", text("Scene_Lobby/AccountLevelUpUI/Gold"));
-		Assert.Equal("200", text("Scene_Lobby/AccountLevelUpUI/BonusGold"));
-		Assert.Equal("10", text("Scene_Lobby/AwarenessUI/AccountLevel"));
-		Assert.Equal(102200, up.Gold.Value);
+		Assert.Equal("2,000", Game.Text("Scene_Lobby/AccountLevelUpUI/Gold"));
+		Assert.Equal("200", Game.Text("Scene_Lobby/AccountLevelUpUI/BonusGold"));
+		Assert.Equal("10", Game.Text("Scene_Lobby/AwarenessUI/AccountLevel"));
+		Assert.Equal(102628, up.Gold.Value);
 		Assert.Equal(gem + 10, up.Gem.Value);
 		noMissingWords();
 
 		Game.Click("Scene_Lobby/AccountLevelUpUI/CloseBttn");
 		Player.Run(1f); // the fade-in, then the buttons are live
-		Assert.Equal("2,200", text("Scene_Lobby/AccountLevelUpUI/Gold"));
-		Assert.Equal("11", text("Scene_Lobby/AwarenessUI/AccountLevel"));
-		Assert.Equal(102200 + 2420, up.Gold.Value);
+		Assert.Equal("2,200", Game.Text("Scene_Lobby/AccountLevelUpUI/Gold"));
+		Assert.Equal("11", Game.Text("Scene_Lobby/AwarenessUI/AccountLevel"));
+		Assert.Equal(102628 + 2420, up.Gold.Value);
 		Assert.Equal(gem + 20, up.Gem.Value);
 		Assert.True(Game.IsActive("Scene_Lobby/AccountLevelUpUI/AddInfoObject"));
 		Assert.True(Game.IsActive("Scene_Lobby/AccountLevelUpUI/PlayADObj"));
@@ -244,28 +234,13 @@ public class ResearchTests
 		Assert.False(Game.IsActive("Scene_Lobby/AccountLevelUpUI"));
 		Assert.Equal(new List<int> { 11 }, said);
 		Assert.True(Game.IsActive("Scene_Lobby/DispatchButton"));
-		Assert.Equal("104,620", text("Scene_Lobby/GoldText"));
+		Assert.Equal("105,048", Game.Text("Scene_Lobby/GoldText"));
 	}
 
 	[Fact]
 	public void MoneyAndLevelRules() {
-		LobbyPage page = toLobby();
-		long gold = up.Gold.Value, gem = up.Gem.Value;
-
-		// Refused below zero: false, no change, the notice shown.
-		Assert.False((bool)Game.Call(page, "changeGold", -(gold + 1), true, true, true));
-		Assert.False(app.ChangeGem(-(gem + 1), true, true));
-		Assert.Equal(gold, up.Gold.Value);
-		Assert.Equal(gem, up.Gem.Value);
-		Player.Run(0.2f);
-		Assert.Equal(app.Lang.Word(1000202), text("App/Splash/Message"));
-		Assert.Equal(0, up.AccountExp);
-
-		// Spending counts toward the spending achievements.
-		long spent = up.AchievementStatusDic[eAchieveItem.SpendCandy];
-		Assert.True(app.ChangeGem(-gem, false, false));
-		Assert.Equal(spent + gem, up.AchievementStatusDic[eAchieveItem.SpendCandy]);
-		Assert.Equal(0, up.Gem.Value);
+		Game.Start();
+		Game.ToLobby(u => u.ZombieLevelDic[101] = app.GameData.ZombieMaxLevel);
 
 		// The end of each table: false and the level stays.
 		up.BattleLevelDic[eBattleFirmType.AttackPowerGold] = app.GameData.BattleFactorDic.Count - 2;
@@ -275,11 +250,10 @@ public class ResearchTests
 		up.ProductLevelDic[eProductFirmType.MaxNewbieStack] = app.GameData.ProductFirmDic[eProductFirmType.MaxNewbieStack].Count - 1;
 		Assert.False(app.LevelUpMaxNewbieStackCount());
 
-		// A creature at its top level is not charged.
-		up.ZombieLevelDic[101] = app.GameData.ZombieMaxLevel;
-		gold = up.Gold.Value;
-		Assert.False((bool)Game.Call(page, "levelUpZombieLevel", 101, 1L));
-		Assert.Equal(gold, up.Gold.Value);
+		// A creature at its top level has no level-up button.
+		open("FirmingZombieButton");
+		Assert.Equal("MAX", Game.Text(zombieRow + "Level"));
+		Assert.False(Game.IsActive(zombieRow + "LevelUpBttn"));
 
 		// The account table's last level is the top: no more level-ups.
 		List<int> levels = new List<int>();

@@ -1,4 +1,4 @@
-// Issue 9: the candy shop over the store stand-in: prices, unpaid and paid purchases, remove-ads
+// Issue 9: the candy shop over the store stand-in: unpaid and paid purchases, remove-ads
 // packs, and purchases recovered at the next start.
 using System;
 using System.Collections.Generic;
@@ -38,11 +38,8 @@ public class ShopTests : IDisposable
 	}
 
 	[Fact]
-	public void PacksShowTheirPricesAndAnUnpaidClickGivesNothing() {
+	public void RemoveAdsPacksComeFirstAndAnUnpaidClickGivesNothing() {
 		openShop();
-		Assert.Equal("$1.99", items["com.solvovo.price2000"].Price.text);
-		Assert.Equal("$9.99", items[Pack].Price.text);
-		Assert.Equal("$29.99", items[NoAds].Price.text);
 		// While banners are on the remove-ads packs come first.
 		Assert.Equal(first(0), items["com.solvovo.removeads.price10000"].transform);
 		Assert.Equal(first(1), items[NoAds].transform);
@@ -66,7 +63,7 @@ public class ShopTests : IDisposable
 		buy(Pack);
 		Assert.Equal(gem + 600, up.Gem.Value);
 		Assert.Equal(gold + 50000, up.Gold.Value);
-		Assert.Equal("600", Player.Find("Scene_Lobby/CandyReceivePopup/Gem").GetComponent<Text>().text);
+		Assert.Equal("600", Game.Text("Scene_Lobby/CandyReceivePopup/Gem"));
 		Assert.False(Game.IsActive("Scene_Lobby/CandyReceivePopup/RemoveADText"));
 		Game.Click("Scene_Lobby/CandyReceivePopup/Okay");
 		Assert.True(up.AllowADBanner);

@@ -3,7 +3,6 @@
 using System;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class TitleTests
@@ -29,8 +28,8 @@ public class TitleTests
 		Game.RunUntil(() => Game.IsActive("Scene_Title/StartButton"), 30f, "the title");
 		Assert.Equal(2, app.UserProperty.NewbieStackCount);
 		Game.ToLobby();
-		Assert.Equal("1,234", Player.Find("Scene_Lobby/GoldText").GetComponent<Text>().text);
-		Assert.Equal("205", Player.Find("Scene_Lobby/GemText").GetComponent<Text>().text);
+		Assert.Equal("1,234", Game.Text("Scene_Lobby/GoldText"));
+		Assert.Equal("205", Game.Text("Scene_Lobby/GemText"));
 	}
 
 	[Theory]
