@@ -25,7 +25,7 @@ public class ComponentTests
 		}
 		Assert.Equal(gems + 42, app.UserProperty.Gem.Value);
 		Assert.Equal((gems + 42).ToString(), Player.Find("Scene_Lobby/GemText").GetComponent<Text>().text);
-		Assert.Contains("42", Player.Find("App/Splash").GetComponentInChildren<Text>().text);
+		Assert.Contains("42", app.Splash.Message.text);
 	}
 
 	[Fact]

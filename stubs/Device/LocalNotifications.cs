@@ -1,13 +1,10 @@
-// Stand-in for the local notification plugin: nothing is delivered; cancels are counted.
+// Stand-in for the local notification plugin: nothing is delivered, so there is nothing to cancel.
 namespace Device
 {
     public static class LocalNotifications
     {
-        public static int CancelAllCount { get; private set; }
-
         public static void CancelAll()
         {
-            CancelAllCount++;
         }
     }
 }

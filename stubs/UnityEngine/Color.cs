@@ -30,9 +30,5 @@ namespace UnityEngine
 		public static Color operator -(Color a, Color b) {
 			return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
 		}
-
-		public override string ToString() {
-			return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-		}
 	}
 }

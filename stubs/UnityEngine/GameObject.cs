@@ -88,27 +88,5 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public T GetComponentInChildren<T>(bool includeInactive = false) {
-			T[] all = GetComponentsInChildren<T>(includeInactive);
-			return all.Length > 0 ? all[0] : default(T);
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
-			List<T> found = new List<T>();
-			Collect(this, includeInactive, found);
-			return found.ToArray();
-		}
-
-		static void Collect<T>(GameObject go, bool includeInactive, List<T> found) {
-			if (!includeInactive && !go.activeInHierarchy)
-				return;
-			foreach (Component component in go.components) {
-				if (!component.destroyed && component is T match)
-					found.Add(match);
-			}
-			for (int i = 0; i < go.transform.childCount; i++)
-				Collect(go.transform.GetChild(i).gameObject, includeInactive, found);
-		}
 	}
 }

@@ -44,17 +44,5 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) {
 			return !(a == b);
 		}
-
-		public override bool Equals(object other) {
-			return base.Equals(other);
-		}
-
-		public override int GetHashCode() {
-			return base.GetHashCode();
-		}
-
-		public override string ToString() {
-			return name + " (" + GetType().Name + ")";
-		}
 	}
 }

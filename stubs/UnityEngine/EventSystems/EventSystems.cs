@@ -9,11 +9,7 @@ namespace UnityEngine.EventSystems
 	{
 	}
 
-	public abstract class AbstractEventData
-	{
-	}
-
-	public class BaseEventData : AbstractEventData
+	public class BaseEventData
 	{
 	}
 
