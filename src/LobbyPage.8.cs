@@ -57,14 +57,9 @@ public partial class LobbyPage : App.Page
 		holdTrigger.LevelUPButton = template.LevelUpBttn;
 
 		// The template is the first row and the copies are made before any row is changed.
-		List<int> zombieIDs = App.GameData.ZombieDic.Keys.ToList();
-		List<UIFirmingZombieItem> rows = copyRows(template, parent, zombieIDs.Count);
-
-		for (int i = 0; i < rows.Count; i++)
+		copyRows(template, parent, App.GameData.ZombieDic.Keys.ToList(), (item, zombieID) =>
 		{
-			UIFirmingZombieItem item = rows[i];
-			item.ID = zombieIDs[i];
-			item.name = string.Format("Item ({0})", item.ID);
+			item.ID = zombieID;
 			adjustIconPosition(item);
 			zomFirmLvUpBttnDic.Add(item.LevelUpBttn, item);
 
@@ -84,7 +79,7 @@ public partial class LobbyPage : App.Page
 				changeZombieTrait(item.ID, App.GameData.TraitGemCostDic[gemGrade].GemCost);
 			});
 			OnDisposed.SubscribeOnce(traitDisposable.Dispose);
-		}
+		});
 
 		zombieLevelUpButtonRefresh();
 		orderFirmingZombieUI();
@@ -198,14 +193,9 @@ public partial class LobbyPage : App.Page
 		inventionUI.PickButton.transform.SetParent(listParent);
 		inventionUI.PickCost.transform.SetParent(listParent);
 
-		List<eInvention> types = App.GameData.InventionDic.Keys.ToList();
-		List<UIInventionItem> rows = copyRows(template, listParent, types.Count);
-
-		for (int i = 0; i < rows.Count; i++)
+		copyRows(template, listParent, App.GameData.InventionDic.Keys.ToList(), (item, type) =>
 		{
-			UIInventionItem item = rows[i];
-			item.Type = types[i];
-			item.name = string.Format("Item ({0})", item.Type);
+			item.Type = type;
 			inventionSellBttnDic.Add(item.LevelUpBttn, item);
 
 			IDisposable bttnDisposable = item.LevelUpBttn.OnClickAsObservable().Subscribe(_ =>
@@ -213,7 +203,7 @@ public partial class LobbyPage : App.Page
 				levelUpInvention(item.Type, App.GameData.InventionPickGemCost);
 			});
 			OnDisposed.SubscribeOnce(bttnDisposable.Dispose);
-		}
+		});
 
 		IDisposable pickDisposable = inventionUI.PickButton.OnClickAsObservable().Subscribe(_ =>
 		{
@@ -306,18 +296,23 @@ public partial class LobbyPage : App.Page
 	#endregion
 
 	/// <summary>
-	/// The template is the first of count rows; the others are its copies under parent.
+	/// One row a key: the template is the first, the others are its copies under parent, all made
+	/// before any row is changed. Each row is named after its key, then set up.
 	/// </summary>
-	private List<T> copyRows<T>(T template, Transform parent, int count) where T : Component
+	private void copyRows<T, TKey>(T template, Transform parent, List<TKey> keys, Action<T, TKey> setup) where T : Component
 	{
 		List<T> rows = new List<T>() { template };
-		for (int i = 1; i < count; i++)
+		for (int i = 1; i < keys.Count; i++)
 		{
 			GameObject row = UnityEngine.Object.Instantiate(template.gameObject);
 			row.transform.SetParent(parent);
 			row.transform.localScale = Vector3.one;
 			rows.Add(row.GetComponent<T>());
 		}
-		return rows;
+		for (int i = 0; i < rows.Count; i++)
+		{
+			rows[i].name = string.Format("Item ({0})", keys[i]);
+			setup(rows[i], keys[i]);
+		}
 	}
 }

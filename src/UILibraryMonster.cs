@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -24,12 +25,7 @@ public class UILibraryMonster : MonoBehaviour {
 	/// </summary>
 	public bool IsExistLibMonReward() {
 		App app = App.Instance;
-		List<int> killedIDs = new List<int>();
-		foreach (KeyValuePair<int, int> pair in app.UserProperty.MonsterKillCountDic) {
-			if (pair.Value > 0)
-				killedIDs.Add(pair.Key);
-		}
-
+		List<int> killedIDs = app.UserProperty.MonsterKillCountDic.Where(pair => pair.Value > 0).Select(pair => pair.Key).ToList();
 		bool exist = UIRewardUnit.IsExistReward(app.GameData.MonsterRewardDic, app.UserProperty.MonRewardTakeDateDic, killedIDs);
 		this.RewardNoticeIcon.SetActive(exist);
 		return exist;

@@ -22,12 +22,8 @@ public class UILibraryMonsterTab : MonoBehaviour {
 	public void Initialize(List<int> monsterIDs, Func<long, bool, bool, bool, bool> changeGold) {
 		this.changeGold = changeGold;
 
-		for (int i = 0; i < monsterIDs.Count; i++) {
-			int monsterID = monsterIDs[i];
-			UILibraryItem item = i == 0 ? this.BaseItem : this.BaseItem.CloneRow();
-			item.Setup(string.Format("Monster{0}", monsterID), string.Format("LibMonsterReward{0}", monsterID), () => takeReward(monsterID));
-			this.items.Add(monsterID, item);
-		}
+		foreach (int monsterID in monsterIDs)
+			this.BaseItem.AddRow(this.items, "Monster", monsterID, takeReward);
 
 		if (monsterIDs.Count == 0)
 			this.BaseItem.gameObject.SetActive(false);
@@ -35,21 +31,7 @@ public class UILibraryMonsterTab : MonoBehaviour {
 
 	public void RefreshUI() {
 		App app = App.Instance;
-		UserProperty up = app.UserProperty;
-		Dictionary<int, RewardDB> rewardDic = app.GameData.MonsterRewardDic;
-
-		foreach (KeyValuePair<int, UILibraryItem> pair in this.items) {
-			int killCount;
-			up.MonsterKillCountDic.TryGetValue(pair.Key, out killCount);
-
-			string rewardText = string.Empty;
-			bool canTake = false;
-			if (rewardDic.ContainsKey(pair.Key) && !UIRewardUnit.IsTaken(up.MonRewardTakeDateDic, pair.Key)) {
-				rewardText = app.Lang.Gold(rewardDic[pair.Key].Gold, true);
-				canTake = killCount > 0;
-			}
-			pair.Value.Refresh(app.Lang.Word(pair.Key), killCount, rewardText, canTake);
-		}
+		UILibraryItem.RefreshRows(this.items, app.UserProperty.MonsterKillCountDic, app.GameData.MonsterRewardDic, app.UserProperty.MonRewardTakeDateDic, reward => app.Lang.Gold(reward.Gold, true));
 	}
 
 	private void takeReward(int monsterID) {

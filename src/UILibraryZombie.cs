@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -22,7 +23,8 @@ public class UILibraryZombie : MonoBehaviour {
 	/// </summary>
 	public bool IsExistLibZomReward() {
 		App app = App.Instance;
-		bool exist = UIRewardUnit.IsExistReward(app.GameData.ZombieRewardDic, app.UserProperty.ZomRewardTakeDateDic, madeZombieIDs());
+		List<int> madeIDs = app.UserProperty.ZombieMakeCountDic.Where(pair => pair.Value > 0).Select(pair => pair.Key).ToList();
+		bool exist = UIRewardUnit.IsExistReward(app.GameData.ZombieRewardDic, app.UserProperty.ZomRewardTakeDateDic, madeIDs);
 		this.RewardNoticeIcon.SetActive(exist);
 		return exist;
 	}
@@ -35,10 +37,7 @@ public class UILibraryZombie : MonoBehaviour {
 		zombieIDs.Sort();
 
 		for (int i = 0; i < zombieIDs.Count; i++) {
-			int zombieID = zombieIDs[i];
-			UILibraryItem item = i == 0 ? this.BaseItem : this.BaseItem.CloneRow();
-			item.Setup(string.Format("Zombie{0}", zombieID), string.Format("LibZombieReward{0}", zombieID), () => takeReward(zombieID));
-			this.items.Add(zombieID, item);
+			this.BaseItem.AddRow(this.items, "Zombie", zombieIDs[i], takeReward);
 			yield return null;
 		}
 
@@ -47,22 +46,7 @@ public class UILibraryZombie : MonoBehaviour {
 
 	public void RefreshUI() {
 		App app = App.Instance;
-		UserProperty up = app.UserProperty;
-		Dictionary<int, RewardDB> rewardDic = app.GameData.ZombieRewardDic;
-
-		foreach (KeyValuePair<int, UILibraryItem> pair in this.items) {
-			int madeCount;
-			up.ZombieMakeCountDic.TryGetValue(pair.Key, out madeCount);
-
-			string rewardText = string.Empty;
-			bool canTake = false;
-			if (rewardDic.ContainsKey(pair.Key) && !UIRewardUnit.IsTaken(up.ZomRewardTakeDateDic, pair.Key)) {
-				rewardText = string.Format("{0:#,##0}", rewardDic[pair.Key].Gem);
-				canTake = madeCount > 0;
-			}
-			pair.Value.Refresh(app.Lang.Word(pair.Key), madeCount, rewardText, canTake);
-		}
-
+		UILibraryItem.RefreshRows(this.items, app.UserProperty.ZombieMakeCountDic, app.GameData.ZombieRewardDic, app.UserProperty.ZomRewardTakeDateDic, reward => string.Format("{0:#,##0}", reward.Gem));
 		IsExistLibZomReward();
 	}
 
@@ -72,14 +56,5 @@ public class UILibraryZombie : MonoBehaviour {
 		app.UserProperty.ZomRewardTakeDateDic[zombieID] = app.CurrentTime;
 		this.ChangeGem(app.GameData.ZombieRewardDic[zombieID].Gem, true, true, true);
 		RefreshUI();
-	}
-
-	private List<int> madeZombieIDs() {
-		List<int> ids = new List<int>();
-		foreach (KeyValuePair<int, int> pair in App.Instance.UserProperty.ZombieMakeCountDic) {
-			if (pair.Value > 0)
-				ids.Add(pair.Key);
-		}
-		return ids;
 	}
 }
