@@ -115,6 +115,25 @@ public class LobbyWiringTests
 	}
 
 	[Fact]
+	public void HeldDragScrollsTheLobbyDownWithinItsLimits() {
+		Game.Start();
+		Game.ToLobby();
+		Action<float> drag = dy => {
+			Player.Press(Player.Find("App/VerticalScroller"));
+			Player.Run(0.5f);
+			Player.MousePosition += new Vector3(0f, dy, 0f);
+			Player.Frame();
+			Player.Release();
+		};
+		drag(300f);
+		Assert.Equal(6.7 - 3.15, app.MainCamera.transform.position.y, 3);
+		drag(1000f);
+		Assert.Equal(1.75, app.MainCamera.transform.position.y, 3);
+		drag(-3000f);
+		Assert.Equal(6.7, app.MainCamera.transform.position.y, 3);
+	}
+
+	[Fact]
 	public void EditorKeysWork() {
 		toLobby();
 		UserProperty up = app.UserProperty;

@@ -2,7 +2,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -33,7 +32,8 @@ public class ProductionTests
 		Game.Click("NewbieButton");
 		up.NewbieTimer = 0;
 		up.CoolTimeDic[eCoolTime.ADGoldBuff] = app.CurrentTime.AddHours(1);
-		up.SaveAllData();
+		// Quitting saves them.
+		Player.SendApplicationQuit();
 		Game.Start(Game.DataPath);
 		Game.ToLobby();
 		Assert.Equal("3", Game.Text("Scene_Lobby/CurrentZomCountText"));
@@ -194,18 +194,18 @@ public class ProductionTests
 		Assert.True(trash.gameObject.activeInHierarchy);
 		Zombie zom = app.GetCurrentZombies()[0];
 		Action drop = () => {
-			Player.SendMouse(zom.gameObject, "OnMouseDown");
+			Player.Press(zom.gameObject);
 			Assert.Same(zom, app.CurrentPickedZombie);
 			Assert.Equal(ePawnState.Lobby_Picked, state(zom));
-			trash.GetComponent<EventTrigger>().triggers[0].callback.Invoke(new PointerEventData());
-			Player.SendMouse(zom.gameObject, "OnMouseUp");
+			Player.Over(trash.gameObject);
+			Player.Release();
 			Player.Frame();
 			Assert.True(Game.IsActive("App/PopupWindow"));
 		};
 
 		// Released elsewhere it strolls again.
-		Player.SendMouse(zom.gameObject, "OnMouseDown");
-		Player.SendMouse(zom.gameObject, "OnMouseUp");
+		Player.Press(zom.gameObject);
+		Player.Release();
 		Assert.Equal(ePawnState.Lobby_Stroll, state(zom));
 		Assert.Null(app.CurrentPickedZombie);
 
@@ -263,9 +263,10 @@ public class ProductionTests
 			Game.ToLobby();
 			up.NewbieStackCount = 0;
 			up.NewbieTimer = -1000;
-			up.SaveAllData();
 			Player.Run(35f);
+			// The pause saves; the time away is counted from there.
 			Player.SendApplicationPause(true);
+			Player.Run(35f);
 			Player.SendApplicationPause(false);
 			Assert.Equal(platform == "android" ? 3 : 0, up.NewbieStackCount);
 			if (platform == "android")

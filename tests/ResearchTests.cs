@@ -53,30 +53,34 @@ public class ResearchTests
 	[Fact]
 	public void HeldLevelUpButtonRepeatsUntilReleased() {
 		Game.Start();
-		LobbyPage page = Game.ToLobby(u => u.Gold.Value = 1000000);
+		LobbyPage page = Game.ToLobby();
 		open("FirmingZombieButton");
 		// Every row copied from the template holds its own button.
 		foreach (Button bttn in Game.Field<Dictionary<Button, UIFirmingZombieItem>>(page, "zomFirmLvUpBttnDic").Keys)
 			Assert.Same(bttn, bttn.GetComponent<UIZombieLevelUPEventTrigger>().LevelUPButton);
-		var trigger = Player.Find(zombieRow + "LevelUpBttn").GetComponent<UIZombieLevelUPEventTrigger>();
-		Assert.NotNull(trigger);
+		GameObject levelUp = Player.Find(zombieRow + "LevelUpBttn");
 
 		// A short tap is left to the click.
-		trigger.OnPointerDown(null);
+		Player.Press(levelUp);
 		Player.Run(0.3f);
-		trigger.OnPointerUp(null);
+		Player.Release();
 		Player.Run(1f);
 		Assert.Equal(1, up.ZombieLevelDic[101]);
 
-		long gold = up.Gold.Value;
-		trigger.OnPointerDown(null);
-		Player.Run(1f);
-		trigger.OnPointerUp(null);
+		Player.Press(levelUp);
+		Player.Run(0.75f);
+		Player.Release();
 		int level = up.ZombieLevelDic[101];
-		Assert.InRange(level, 10, 30);
-		Assert.True(up.Gold.Value < gold);
+		Assert.InRange(level, 4, 15);
 		Player.Run(1f);
 		Assert.Equal(level, up.ZombieLevelDic[101]);
+
+		// Each level is paid; the repeat stops when the gold runs short (57 < 90).
+		Player.Press(levelUp);
+		Player.Run(2f);
+		Player.Release();
+		Assert.Equal(21, up.ZombieLevelDic[101]);
+		Assert.Equal(57, up.Gold.Value);
 	}
 
 	[Fact]
