@@ -385,8 +385,8 @@ public partial class LobbyPage : App.Page
         int size = this.up.ZombieList.Count;
         this.bind.CurrentZomCountText.text = size.ToString();
 
-        // The newbie ID must already be a key in ZombieMakeCountDic.
-        this.up.ZombieMakeCountDic[this.App.GameData.NewbieID]++;
+        // The made type's ID must already be a key in ZombieMakeCountDic.
+        this.up.ZombieMakeCountDic[stat.ZombieID]++;
     }
 
 

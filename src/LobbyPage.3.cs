@@ -322,9 +322,9 @@ public partial class LobbyPage : App.Page
 				operation = App.LevelUpMaxZombieInvenCount;
 				refreshExtraObject = new Action(() => {
 					bind.MaxZombieCountText.text = string.Format("/{0}", App.GameData.MaxZombieInvenCount);
-					// The stand-line button appears exactly when capacity reaches 20.
-					if(App.GameData.MaxZombieInvenCount == 20)
-						bind.StandLineButton.gameObject.SetActive(true);
+					// The stand-line group appears once capacity reaches 20.
+					if(App.GameData.MaxZombieInvenCount >= 20)
+						bind.StandLineButton.transform.parent.gameObject.SetActive(true);
 				});
 				break;
 			case eProductFirmType.NewbieReduceProductTime:

@@ -328,7 +328,7 @@ public partial class LobbyPage : App.Page
             App.Tutorial.RunTutorial();
         }
 
-        bind.StandLineButton.transform.parent.gameObject.SetActive(false);
+        bind.StandLineButton.transform.parent.gameObject.SetActive(App.GameData.MaxZombieInvenCount >= 20);
 
         bind.QuestUI.Initialize(this, bind.QuestButton.gameObject);
         // The quest panel is enabled for one frame so it can set itself up, then hidden below
@@ -719,6 +719,11 @@ public partial class LobbyPage : App.Page
         Observable.Repeat(Observable.First(bind.VerScrollGuide.OnClickAsObservable())).Subscribe(_ =>
         {
             App.VerticalScroller.ScrollVertical(0);
+        });
+
+        Observable.Repeat(Observable.First(bind.NoticeButton.OnClickAsObservable())).Subscribe(_ =>
+        {
+            OnClick_NoticeButton(_);
         });
 
         Observable.Repeat(Observable.First(bind.StandLineButton.OnClickAsObservable())).Subscribe(_ =>

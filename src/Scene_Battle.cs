@@ -46,4 +46,10 @@ public class Scene_Battle : MonoBehaviour
     public UIBannerBackImage BannerBack = null;
     [Space(10)]
     public RectTransform[] ScreenOverlay = null;
+
+    // The blank scene gives BackSet one look; the banner placeholder picks one of two.
+    void Awake()
+    {
+        BannerBack.BackSet = new[] { BannerBack.BackSet[0], new UIBannerBackImage.SpriteColorSet() };
+    }
 }

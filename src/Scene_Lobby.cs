@@ -96,6 +96,7 @@ public class Scene_Lobby : MonoBehaviour {
 	public Button ReportButton;
 	public Button VerScrollGuide;
 	public Button StandLineButton;
+	public Button NoticeButton;
 	public GameObject StandLineGroup;
 	public UIZombieTrash ZombieTrash;
 	public UIChangeInfoByCountry CandyShopInfo;
@@ -103,9 +104,17 @@ public class Scene_Lobby : MonoBehaviour {
 	// 빈 씬이 모르는 배치: 줄서기 버튼은 자기 그룹 아래, 생성기의 휴지통은 휴지통 컴포넌트를 가진다.
 	// 생성기 튜토리얼은 자기 오브젝트를 켜고 끄며 생성기를 지켜보고, 생성기 버튼은 전환을 부른다.
 	// 로비가 스스로 여는 팝업은 씬에 꺼진 채 저장된다. 국가별 안내는 캔디 상점 안에 있다.
+	// 팝업이 켜고 끄는 그룹은 자기 부품을 품는다.
 	void Awake() {
 		CandyShopInfo.transform.SetParent(CandyShopUI.transform);
 		StandLineButton.transform.SetParent(StandLineGroup.transform);
+		UIAccountLevelUp levelUp = AccountLevelUpUI;
+		under(levelUp.PlayADObj, levelUp.PlayADBttn, levelUp.PlayADTitle, levelUp.PlayADDescript);
+		under(levelUp.BonusObject, levelUp.BonusGold, levelUp.BonusGem);
+		under(levelUp.AddInfoObject, levelUp.AddInfoText);
+		UIFirmingZombieItem row = FirmingZombieUI.Item;
+		under(row.TraitObj, row.TraitName, row.TraitDiscript, row.TraitLevelUpGem, row.TraitChangeButton);
+		under(DispatchCompleteUI.BonusObj, DispatchCompleteUI.BonusGold);
 		CreateSelector.ZombieTrash = ZombieTrash.gameObject;
 		CreateSelctorTutorial.TutorialParent = CreateSelctorTutorial.gameObject;
 		Destroy(CreateSelctorTutorial.Selector.gameObject);
@@ -113,5 +122,10 @@ public class Scene_Lobby : MonoBehaviour {
 		CreateSelector.SelectButton.onClick.AddListener(CreateSelector.StartSwitch);
 		CandyReceivePopup.gameObject.SetActive(false);
 		DispatchCancelUI.gameObject.SetActive(false);
+	}
+
+	static void under(GameObject group, params Component[] parts) {
+		foreach (Component part in parts)
+			part.transform.SetParent(group.transform);
 	}
 }
