@@ -160,5 +160,6 @@ public class AdTests
 		Assert.Equal(gold + app.GameData.AccountDic[11].Gold / 2, app.UserProperty.Gold.Value);
 		Assert.Equal(gem + app.GameData.AccountDic[11].Gem / 2, app.UserProperty.Gem.Value);
 		Assert.False(Game.IsActive("Scene_Lobby/AccountLevelUpUI/PlayADObj"));
+		Assert.False(Player.Click("PlayADBttn"));
 	}
 }

@@ -58,7 +58,7 @@ public class DispatchTests
 		Assert.False(Game.IsActive("Scene_Lobby/DispatchCancelUI"));
 		// (2×2 + 18×2) × 9 minutes = 360, bonus 20% = 72.
 		Assert.Equal("360", Game.Text("Scene_Lobby/DispatchCompleteUI/Gold"));
-		Assert.Equal("72", Game.Text("Scene_Lobby/DispatchCompleteUI/BonusGold"));
+		Assert.Equal("72", Game.Text("Scene_Lobby/DispatchCompleteUI/BonusObj/BonusGold"));
 		Assert.Equal(gold + 432, app.UserProperty.Gold.Value);
 		Player.Run(3f);
 		Assert.Equal(app.Lang.Gold(gold + 432, false), Game.Text("Scene_Lobby/GoldText"));
@@ -115,10 +115,13 @@ public class DispatchTests
 		long gold = 0;
 		Game.ToLobby(up => {
 			up.Dispatch.ScheduledFinishTime = app.CurrentTime.AddMinutes(-1);
+			up.InventionLevelDic[eInvention.AddDispatchReward] = 0;
 			gold = up.Gold.Value;
 		});
 		Assert.True(Game.IsActive("Scene_Lobby/DispatchCompleteUI"));
-		Assert.Equal(gold + 480, app.UserProperty.Gold.Value);
+		// Without the invention no bonus line.
+		Assert.False(Game.IsActive("BonusGold"));
+		Assert.Equal(gold + 400, app.UserProperty.Gold.Value);
 		assertAway(false);
 	}
 }

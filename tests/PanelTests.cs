@@ -2,7 +2,6 @@
 using System;
 using System.Linq;
 using GameServices;
-using UniRx;
 using UnityEngine;
 using Xunit;
 
@@ -63,6 +62,7 @@ public class PanelTests
 		Assert.IsType<BattlePage>(app.CurrentPage);
 		Assert.Equal(51, app.GameData.RequestStartStage);
 		Assert.Equal("51", Game.Text("Scene_Battle/StageCount"));
+		Assert.Equal(2, Player.Find("Scene_Battle").GetComponent<Scene_Battle>().BannerBack.BackSet.Length);
 		Assert.Empty(app.BackKeyExecute);
 
 		Game.Click("ExitGameBttn");
@@ -149,6 +149,7 @@ public class PanelTests
 			foreach (int id in app.GameData.ZombieDic.Keys.Where(id => id < 110))
 				up.ZombieMakeCountDic[id] = 1;
 			up.MonsterKillCountDic[2001] = 3;
+			up.ProductLevelDic[eProductFirmType.MaxZombieInven] = 5; // capacity 20, as saved
 		});
 		Game.Click("QuestButton");
 		Player.Run(1f);
@@ -186,12 +187,12 @@ public class PanelTests
 		Assert.True(app.Sound.Bgm.IsPaused);
 		back();
 
-		Game.Call(page, "OnClick_NoticeButton", Unit.Default);
+		Game.Click("NoticeButton");
 		Assert.Equal("Notice", Game.Text("App/PopupWindow/Title"));
 		Game.Click("App/PopupWindow/ButtonRow/MButton");
 		Assert.False(Game.IsActive("App/PopupWindow"));
 
-		page.Bind.StandLineButton.onClick.Invoke();
+		Game.Click("StandLineButton");
 		float[] xs = app.GetCurrentZombies().Select(z => z.transform.position.x).OrderBy(x => x).ToArray();
 		Assert.Equal(new[] { -2.325f, -1.1625f }, xs);
 		Assert.Empty(app.BackKeyExecute);

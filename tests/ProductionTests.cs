@@ -244,6 +244,7 @@ public class ProductionTests
 		Assert.True(Game.IsActive("Scene_Lobby/CreateSelctorTutorial/Arrow"));
 		Game.Click("NewbieButton");
 		Assert.Equal(101, app.GetCurrentZombies().Last().ZombieID);
+		Assert.Equal(1, up.ZombieMakeCountDic[upgraded]);
 
 		Game.Click("Scene_Lobby/CreateSelector/SelectButton");
 		Assert.True(up.ActiveCreatorUpgrade);

@@ -88,25 +88,26 @@ public class ResearchTests
 		Game.Click(zombieRow + "LevelUpBttn");
 		Assert.Equal(eTraitType.NoTrait, up.ZombieTraitDic[101]);
 		Assert.False(Game.IsActive(zombieRow + "TraitObj"));
+		Assert.False(Player.Click("TraitChangeButton"));
 
 		Game.Click(zombieRow + "LevelUpBttn");
 		Assert.Equal(101, up.ZombieLevelDic[101]);
 		eTraitType trait = up.ZombieTraitDic[101];
 		Assert.NotEqual(eTraitType.NoTrait, trait);
 		Assert.True(Game.IsActive(zombieRow + "TraitObj"));
-		Assert.Equal(app.Lang.Word((int)trait), Game.Text(zombieRow + "TraitName"));
-		Assert.Equal("10", Game.Text(zombieRow + "TraitLevelUpGem"));
+		Assert.Equal(app.Lang.Word((int)trait), Game.Text(zombieRow + "TraitObj/TraitName"));
+		Assert.Equal("10", Game.Text(zombieRow + "TraitObj/TraitLevelUpGem"));
 		noMissingWords();
 
 		long gem = up.Gem.Value;
-		Game.Click(zombieRow + "TraitChangeButton");
+		Game.Click(zombieRow + "TraitObj/TraitChangeButton");
 		Assert.Equal(gem - 10, up.Gem.Value);
 		Assert.NotEqual(trait, up.ZombieTraitDic[101]);
 		Assert.NotEqual(eTraitType.NoTrait, up.ZombieTraitDic[101]);
 
 		// Too few gems: refused, nothing changes.
 		trait = up.ZombieTraitDic[101];
-		Assert.False(Player.Click(zombieRow + "TraitChangeButton"));
+		Assert.False(Player.Click(zombieRow + "TraitObj/TraitChangeButton"));
 		Assert.Equal(9, up.Gem.Value);
 		Assert.Equal(trait, up.ZombieTraitDic[101]);
 	}
@@ -153,6 +154,11 @@ public class ResearchTests
 		Assert.False(Player.Click("Scene_Lobby/FirmingProductUI/Item5/LevelUpBttn"));
 		Assert.Equal(0, up.ProductLevelDic[eProductFirmType.DeadlyMachineUpgrade]);
 		noMissingWords();
+
+		// Capacity 18 to 20 for the 60 gems: the stand-in line opens.
+		up.ProductLevelDic[eProductFirmType.MaxZombieInven] = 4;
+		Game.Click(inven + "LevelUpBttn");
+		Assert.True(Game.IsActive("StandLineButton"));
 	}
 
 	[Fact]
@@ -212,7 +218,7 @@ public class ResearchTests
 		Assert.Equal(11, up.AccountLevel);
 		Player.Run(1f); // the fade-in, then the buttons are live
 		Assert.Equal("2,000", Game.Text("Scene_Lobby/AccountLevelUpUI/Gold"));
-		Assert.Equal("200", Game.Text("Scene_Lobby/AccountLevelUpUI/BonusGold"));
+		Assert.Equal("200", Game.Text("Scene_Lobby/AccountLevelUpUI/BonusObject/BonusGold"));
 		Assert.Equal("10", Game.Text("Scene_Lobby/AwarenessUI/AccountLevel"));
 		Assert.Equal(102628, up.Gold.Value);
 		Assert.Equal(gem + 10, up.Gem.Value);
@@ -224,7 +230,7 @@ public class ResearchTests
 		Assert.Equal("11", Game.Text("Scene_Lobby/AwarenessUI/AccountLevel"));
 		Assert.Equal(102628 + 2420, up.Gold.Value);
 		Assert.Equal(gem + 20, up.Gem.Value);
-		Assert.True(Game.IsActive("Scene_Lobby/AccountLevelUpUI/AddInfoObject"));
+		Assert.True(Game.IsActive("Scene_Lobby/AccountLevelUpUI/AddInfoObject/AddInfoText"));
 		Assert.True(Game.IsActive("Scene_Lobby/AccountLevelUpUI/PlayADObj"));
 		Assert.Empty(said);
 		noMissingWords();
