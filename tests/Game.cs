@@ -86,10 +86,6 @@ public static class Game
 		throw new MissingFieldException(target.GetType().Name, name);
 	}
 
-	public static object Call(object target, string method, params object[] args) {
-		return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
-	}
-
 	static string hostMap;
 
 	/// <summary>Starts the replacement list/icon server and reward server once, and returns the

@@ -220,6 +220,8 @@ public class ResearchTests
 		Assert.Equal("2,000", Game.Text("Scene_Lobby/AccountLevelUpUI/Gold"));
 		Assert.Equal("200", Game.Text("Scene_Lobby/AccountLevelUpUI/BonusObject/BonusGold"));
 		Assert.Equal("10", Game.Text("Scene_Lobby/AwarenessUI/AccountLevel"));
+		// The ad is offered above level 10 only.
+		Assert.False(Player.Click("PlayADBttn"));
 		Assert.Equal(102628, up.Gold.Value);
 		Assert.Equal(gem + 10, up.Gem.Value);
 		noMissingWords();
