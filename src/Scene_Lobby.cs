@@ -115,6 +115,7 @@ public class Scene_Lobby : MonoBehaviour {
 		UIFirmingZombieItem row = FirmingZombieUI.Item;
 		under(row.TraitObj, row.TraitName, row.TraitDiscript, row.TraitLevelUpGem, row.TraitChangeButton);
 		under(DispatchCompleteUI.BonusObj, DispatchCompleteUI.BonusGold);
+		Destroy(CreateSelector.ZombieTrash);
 		CreateSelector.ZombieTrash = ZombieTrash.gameObject;
 		CreateSelctorTutorial.TutorialParent = CreateSelctorTutorial.gameObject;
 		Destroy(CreateSelctorTutorial.Selector.gameObject);

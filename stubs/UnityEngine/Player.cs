@@ -222,7 +222,7 @@ namespace UnityEngine
 		static GameObject MatchName(GameObject go, string name, Func<GameObject, bool> accept) {
 			if (!go.activeInHierarchy)
 				return null;
-			if (go.name == name && accept(go))
+			if ((go.name == name || PathName(go.transform) == name) && accept(go))
 				return go;
 			foreach (Transform child in go.transform.children) {
 				GameObject found = MatchName(child.gameObject, name, accept);
