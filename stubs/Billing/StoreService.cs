@@ -10,12 +10,10 @@ namespace Billing
 {
     public static class StoreService
     {
-        // Price by the id's last segment.
+        // Price by the id's last segment (the ids of the game data's candy shop).
         private static readonly Dictionary<string, string> prices = new Dictionary<string, string>
         {
-            { "price1000", "$0.99" },
             { "price2000", "$1.99" },
-            { "price5000", "$4.99" },
             { "price10000", "$9.99" },
             { "price30000", "$29.99" },
         };
@@ -35,12 +33,7 @@ namespace Billing
         {
             var products = new List<StoreProduct>();
             foreach (string id in ids)
-            {
-                string price;
-                if (!prices.TryGetValue(id.Substring(id.LastIndexOf('.') + 1), out price))
-                    price = "$1.99";
-                products.Add(new StoreProduct { Id = id, Price = price });
-            }
+                products.Add(new StoreProduct { Id = id, Price = prices[id.Substring(id.LastIndexOf('.') + 1)] });
             Device.Later.Run(1, () => onResult(products));
         }
 

@@ -15,11 +15,8 @@ namespace GameServices
             Device.Later.Run(1, () => onResult(Application.internetReachability != NetworkReachability.NotReachable));
         }
 
-        public static bool AchievementsLoaded { get; private set; }
-
         public static void LoadAchievements()
         {
-            AchievementsLoaded = true;
         }
 
         public static void ShowLeaderboardUI()

@@ -23,19 +23,19 @@ namespace UniRx
 
 		// Runs the routine as a coroutine of no object (its first step at once); when it ends: one
 		// OnNext, then OnCompleted. Disposing stops it.
-		public static IObservable<Unit> FromCoroutine(Func<IEnumerator> coroutine, bool publishEveryYield = false) {
-			return FromRoutine(coroutine, publishEveryYield, false);
+		public static IObservable<Unit> FromCoroutine(Func<IEnumerator> coroutine) {
+			return FromRoutine(coroutine, false);
 		}
 
 		// As FromCoroutine, with the first step on the next frame (UniRx runs micro coroutines from its own update).
-		public static IObservable<Unit> FromMicroCoroutine(Func<IEnumerator> coroutine, bool publishEveryYield = false) {
-			return FromRoutine(coroutine, publishEveryYield, true);
+		public static IObservable<Unit> FromMicroCoroutine(Func<IEnumerator> coroutine) {
+			return FromRoutine(coroutine, true);
 		}
 
-		static IObservable<Unit> FromRoutine(Func<IEnumerator> coroutine, bool publishEveryYield, bool deferFirst) {
+		static IObservable<Unit> FromRoutine(Func<IEnumerator> coroutine, bool deferFirst) {
 			return Rx.Create<Unit>(observer => {
 				BooleanDisposable cancel = new BooleanDisposable();
-				UnityEngine.Coroutine running = Player.StartCoroutine(Wrap(coroutine(), observer, cancel, publishEveryYield), null, deferFirst);
+				UnityEngine.Coroutine running = Player.StartCoroutine(Wrap(coroutine(), observer, cancel), null, deferFirst);
 				return Disposable.Create(() => {
 					cancel.Dispose();
 					Player.StopCoroutine(running);
@@ -43,7 +43,7 @@ namespace UniRx
 			});
 		}
 
-		static IEnumerator Wrap(IEnumerator routine, IObserver<Unit> observer, BooleanDisposable cancel, bool publishEveryYield) {
+		static IEnumerator Wrap(IEnumerator routine, IObserver<Unit> observer, BooleanDisposable cancel) {
 			while (!cancel.IsDisposed) {
 				bool hasNext;
 				try {
@@ -55,8 +55,6 @@ namespace UniRx
 				}
 				if (!hasNext)
 					break;
-				if (publishEveryYield)
-					observer.OnNext(Unit.Default);
 				yield return routine.Current;
 			}
 			if (!cancel.IsDisposed) {

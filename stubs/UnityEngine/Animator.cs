@@ -30,11 +30,6 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		bool autoPlay = true;
-
-		public bool playAutomatically {
-			get { return autoPlay; }
-			set { autoPlay = value; }
-		}
+		public bool playAutomatically { get; set; } = true;
 	}
 }

@@ -20,12 +20,7 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform { get { return Settings.Platform; } }
 
-		public static bool isEditor {
-			get {
-				RuntimePlatform p = Settings.Platform;
-				return p == RuntimePlatform.WindowsEditor || p == RuntimePlatform.OSXEditor || p == RuntimePlatform.LinuxEditor;
-			}
-		}
+		public static bool isEditor { get { return Settings.Platform == RuntimePlatform.WindowsEditor; } }
 
 		public static SystemLanguage systemLanguage { get { return Settings.Language; } }
 
@@ -42,11 +37,9 @@ namespace UnityEngine
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
 		WindowsEditor = 7,
 		IPhonePlayer = 8,
-		Android = 11,
-		LinuxEditor = 16
+		Android = 11
 	}
 
 	public enum NetworkReachability

@@ -29,7 +29,6 @@ namespace UnityEngine
 
 	public enum TextAnchor
 	{
-		UpperLeft = 0,
 		MiddleLeft = 3,
 		MiddleRight = 5
 	}

@@ -29,11 +29,6 @@ namespace UnityEngine
 
 	public class Canvas : Behaviour
 	{
-		Camera camera;
-
-		public Camera worldCamera {
-			get { return camera; }
-			set { camera = value; }
-		}
+		public Camera worldCamera { get; set; }
 	}
 }

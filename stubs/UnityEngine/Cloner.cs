@@ -16,18 +16,9 @@ namespace UnityEngine
 		const int MaxDepth = 8;
 		static readonly Assembly EngineAssembly = typeof(Object).Assembly;
 
+		// The game copies only GameObjects.
 		internal static Object Clone(Object original, Transform parent) {
-			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-			if (original is GameObject go)
-				return CloneHierarchy(go, parent, map);
-			if (original is Component component) {
-				CloneHierarchy(component.gameObject, parent, map);
-				return (Object)map[component];
-			}
-			MethodInfo memberwise = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
-			Object copy = (Object)memberwise.Invoke(original, null);
-			copy.name = original.name + "(Clone)";
-			return copy;
+			return CloneHierarchy((GameObject)original, parent, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
 		}
 
 		static GameObject CloneHierarchy(GameObject source, Transform parent, Dictionary<object, object> map) {

@@ -7,11 +7,6 @@ namespace UnityEngine
 
 	public class Rigidbody2D : Component
 	{
-		Vector2 speed;
-
-		public Vector2 velocity {
-			get { return speed; }
-			set { speed = value; }
-		}
+		public Vector2 velocity { get; set; }
 	}
 }

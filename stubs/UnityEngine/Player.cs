@@ -323,11 +323,6 @@ namespace UnityEngine
 			roots.Remove(go);
 		}
 
-		internal static void MoveRoot(GameObject go, int index) {
-			roots.Remove(go);
-			roots.Insert(Mathf.Clamp(index, 0, roots.Count), go);
-		}
-
 		internal static void Register(MonoBehaviour b) {
 			behaviours.Add(b);
 			pendingStarts.Add(b);
@@ -370,39 +365,23 @@ namespace UnityEngine
 				destroyQueue.Add(obj);
 		}
 
+		// The game destroys only whole GameObjects.
 		internal static void DestroyNow(Object obj) {
 			if (obj.destroyed)
 				return;
-			if (obj is GameObject go) {
-				List<MonoBehaviour> dying = new List<MonoBehaviour>();
-				CollectBehaviours(go, dying);
-				foreach (MonoBehaviour b in dying) {
-					b.dying = true;
-					RefreshBehaviour(b);
-				}
-				foreach (MonoBehaviour b in dying) {
-					if (b.awoken && !b.destroyed)
-						Send(b, "OnDestroy");
-				}
-				go.transform.Detach();
-				MarkDestroyed(go);
+			GameObject go = (GameObject)obj;
+			List<MonoBehaviour> dying = new List<MonoBehaviour>();
+			CollectBehaviours(go, dying);
+			foreach (MonoBehaviour b in dying) {
+				b.dying = true;
+				RefreshBehaviour(b);
 			}
-			else if (obj is Transform) {
-				Debug.LogError("Destroying the Transform of " + obj.name + " is not permitted; destroy the GameObject instead.");
+			foreach (MonoBehaviour b in dying) {
+				if (b.awoken && !b.destroyed)
+					Send(b, "OnDestroy");
 			}
-			else if (obj is Component component) {
-				if (component is MonoBehaviour b) {
-					b.dying = true;
-					RefreshBehaviour(b);
-					if (b.awoken)
-						Send(b, "OnDestroy");
-				}
-				component.gameObject.components.Remove(component);
-				component.destroyed = true;
-			}
-			else {
-				obj.destroyed = true;
-			}
+			go.transform.Detach();
+			MarkDestroyed(go);
 		}
 
 		static void CollectBehaviours(GameObject go, List<MonoBehaviour> into) {

@@ -7,11 +7,6 @@ namespace UnityEngine
 
 	public class SpriteRenderer : Renderer
 	{
-		Sprite shown;
-
-		public Sprite sprite {
-			get { return shown; }
-			set { shown = value; }
-		}
+		public Sprite sprite { get; set; }
 	}
 }

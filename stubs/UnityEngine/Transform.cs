@@ -110,18 +110,13 @@ namespace UnityEngine
 			return children[index];
 		}
 
-		List<Transform> Siblings { get { return parentTransform != null ? parentTransform.children : null; } }
-
 		public void SetAsFirstSibling() {
 			SetSiblingIndex(0);
 		}
 
+		// The game orders only objects that have a parent.
 		public void SetSiblingIndex(int index) {
-			if (parentTransform == null) {
-				Player.MoveRoot(gameObject, index);
-				return;
-			}
-			List<Transform> siblings = Siblings;
+			List<Transform> siblings = parentTransform.children;
 			siblings.Remove(this);
 			siblings.Insert(Mathf.Clamp(index, 0, siblings.Count), this);
 		}
@@ -138,13 +133,11 @@ namespace UnityEngine
 
 		// The anchors are taken as one point, so the anchored position is the local position.
 		public Vector2 anchoredPosition {
-			get { return localPosition; }
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		}
 
 		public Vector3 anchoredPosition3D {
 			get { return localPosition; }
-			set { localPosition = value; }
 		}
 
 		public Vector2 sizeDelta {

@@ -52,7 +52,6 @@ namespace UnityEngine.EventSystems
 
 		public List<Entry> triggers {
 			get { return entries; }
-			set { entries = value; }
 		}
 	}
 }

@@ -43,8 +43,6 @@ namespace UnityEngine.Networking
 		public bool isDone { get { return operation != null && operation.isDone; } }
 
 		public bool isError { get { return isDone && call.error != null; } }
-
-		public string error { get { return isDone ? call.error : null; } }
 	}
 
 	public class DownloadHandler

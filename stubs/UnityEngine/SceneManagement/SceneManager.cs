@@ -8,7 +8,6 @@ namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode
 	{
-		Single = 0,
 		Additive = 1
 	}
 
@@ -36,14 +35,10 @@ namespace UnityEngine.SceneManagement
 			Load(sceneName);
 		}
 
-		// Loaded at the start of the next frame.
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Additive) {
+		// Loaded at the start of the next frame, beside the scenes already loaded (the game loads only additively).
+		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) {
 			AsyncOperation operation = new AsyncOperation();
 			Player.AddPoll(() => {
-				if (mode == LoadSceneMode.Single) {
-					foreach (GameObject root in new List<GameObject>(Player.Roots))
-						Player.DestroyNow(root);
-				}
 				Load(sceneName);
 				operation.Finish();
 				return true;

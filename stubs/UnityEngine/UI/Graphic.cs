@@ -23,17 +23,13 @@ namespace UnityEngine.UI
 	public class Image : MaskableGraphic
 	{
 		Sprite shown;
-		bool keepAspect;
 
 		public Sprite sprite {
 			get { return shown; }
 			set { shown = value; }
 		}
 
-		public bool preserveAspect {
-			get { return keepAspect; }
-			set { keepAspect = value; }
-		}
+		public bool preserveAspect { get; set; }
 
 		// Sizes the rect to the sprite's pixel size.
 		public void SetNativeSize() {
@@ -45,32 +41,19 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		string shownText = string.Empty;
-		TextAnchor anchor = TextAnchor.UpperLeft;
-		int size = 14;
 
 		public virtual string text {
 			get { return shownText; }
 			set { shownText = value; }
 		}
 
-		public TextAnchor alignment {
-			get { return anchor; }
-			set { anchor = value; }
-		}
+		public TextAnchor alignment { get; set; }
 
-		public int fontSize {
-			get { return size; }
-			set { size = value; }
-		}
+		public int fontSize { get; set; } = 14;
 	}
 
 	public class CanvasScaler : UIBehaviour
 	{
-		float match;
-
-		public float matchWidthOrHeight {
-			get { return match; }
-			set { match = value; }
-		}
+		public float matchWidthOrHeight { get; set; }
 	}
 }

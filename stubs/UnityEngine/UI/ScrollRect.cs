@@ -20,17 +20,14 @@ namespace UnityEngine.UI
 
 		public RectTransform content {
 			get { return contentRect; }
-			set { contentRect = value; }
 		}
 
 		public ScrollRectEvent onValueChanged {
 			get { return changed; }
-			set { changed = value; }
 		}
 
 		public Vector2 normalizedPosition {
 			get { return position; }
-			set { position = value; }
 		}
 
 		internal override void FillBlank() {

@@ -29,17 +29,14 @@ namespace UnityEngine.UI
 
 		public Image image {
 			get { return targetImage; }
-			set { targetImage = value; }
 		}
 
 		public ColorBlock colors {
 			get { return colorBlock; }
-			set { colorBlock = value; }
 		}
 
 		public bool interactable {
 			get { return isInteractable; }
-			set { isInteractable = value; }
 		}
 
 		internal override void FillBlank() {
@@ -58,7 +55,6 @@ namespace UnityEngine.UI
 
 		public ButtonClickedEvent onClick {
 			get { return clicked; }
-			set { clicked = value; }
 		}
 	}
 
@@ -85,7 +81,6 @@ namespace UnityEngine.UI
 
 		public RectTransform fillRect {
 			get { return fill; }
-			set { fill = value; }
 		}
 
 		internal override void FillBlank() {
