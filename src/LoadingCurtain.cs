@@ -20,15 +20,12 @@ public class LoadingCurtain : MonoBehaviour
     /// </summary>
     public event Action OnLoadFXComplete;
 
-    float process;
     IDisposable finishing;
 
     public float Process
     {
-        get { return process; }
         set
         {
-            process = value;
             ProcessBar.value = value;
 
             if (value < 1f)

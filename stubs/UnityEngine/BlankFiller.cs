@@ -76,12 +76,12 @@ namespace UnityEngine
 			if (typeof(Object).IsAssignableFrom(type)) {
 				if (type.IsAbstract)
 					return null;
-				Object asset = (Object)Cloner.New(type);
+				Object asset = (Object)Activator.CreateInstance(type, true);
 				asset.name = name;
 				return asset;
 			}
 			if (typeof(UnityEventBase).IsAssignableFrom(type))
-				return type.IsAbstract ? null : Cloner.New(type);
+				return type.IsAbstract ? null : Activator.CreateInstance(type, true);
 			if (type.IsArray && type.GetArrayRank() == 1) {
 				Type element = type.GetElementType();
 				List<object> items = MakeElements(element, name, owner, chain, depth);
@@ -99,7 +99,7 @@ namespace UnityEngine
 			if (Cloner.IsPlainSerializable(type)) {
 				if (chain.Contains(type) || depth + 1 > MaxDepth)
 					return null;
-				object value = Cloner.New(type);
+				object value = Activator.CreateInstance(type, true);
 				if (init != null)
 					init(value);
 				chain.Add(type);

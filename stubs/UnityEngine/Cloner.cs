@@ -6,14 +6,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine.Events;
 
 namespace UnityEngine
 {
 	internal static class Cloner
 	{
-		const int MaxDepth = 8;
 		static readonly Assembly EngineAssembly = typeof(Object).Assembly;
 
 		// The game copies only GameObjects.
@@ -27,7 +25,7 @@ namespace UnityEngine
 			copy.SetActiveSilently(false);
 			Build(source, copy, map, pairs);
 			foreach (KeyValuePair<Component, Component> pair in pairs)
-				CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map, 0);
+				CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map);
 
 			if (parent != null) {
 				copy.transform.SetParent(parent, false);
@@ -61,7 +59,7 @@ namespace UnityEngine
 			}
 		}
 
-		static void CopyFields(object source, object target, Type type, Dictionary<object, object> map, int depth) {
+		static void CopyFields(object source, object target, Type type, Dictionary<object, object> map) {
 			for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType) {
 				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (field.IsDefined(typeof(NonSerializedAttribute), false))
@@ -70,13 +68,14 @@ namespace UnityEngine
 					if (!engine && (field.IsInitOnly || !(field.IsPublic || field.IsDefined(typeof(SerializeField), false))))
 						continue;
 					object copied;
-					if (TryCopy(field.GetValue(source), engine, map, depth, out copied))
+					if (TryCopy(field.GetValue(source), engine, map, out copied))
 						field.SetValue(target, copied);
 				}
 			}
 		}
 
-		static bool TryCopy(object value, bool engine, Dictionary<object, object> map, int depth, out object copied) {
+		// The copied components hold no arrays or [Serializable] classes of their own.
+		static bool TryCopy(object value, bool engine, Dictionary<object, object> map, out object copied) {
 			copied = value;
 			if (value == null || value is string || value.GetType().IsValueType)
 				return true;
@@ -91,33 +90,14 @@ namespace UnityEngine
 				return true;
 			}
 			Type type = value.GetType();
-			if (value is Array array && array.Rank == 1) {
-				Array result = Array.CreateInstance(type.GetElementType(), array.Length);
-				for (int i = 0; i < array.Length; i++) {
-					object item;
-					if (!TryCopy(array.GetValue(i), engine, map, depth, out item))
-						return false;
-					result.SetValue(item, i);
-				}
-				copied = result;
-				return true;
-			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
 				IList result = (IList)Activator.CreateInstance(type);
 				foreach (object element in (IList)value) {
 					object item;
-					if (!TryCopy(element, engine, map, depth, out item))
+					if (!TryCopy(element, engine, map, out item))
 						return false;
 					result.Add(item);
 				}
-				copied = result;
-				return true;
-			}
-			if (IsPlainSerializable(type)) {
-				if (depth >= MaxDepth)
-					return false;
-				object result = New(type);
-				CopyFields(value, result, type, map, depth + 1);
 				copied = result;
 				return true;
 			}
@@ -129,15 +109,6 @@ namespace UnityEngine
 			return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(type)
 				&& !typeof(Delegate).IsAssignableFrom(type)
 				&& (type.Namespace == null || !type.Namespace.StartsWith("System"));
-		}
-
-		internal static object New(Type type) {
-			try {
-				return Activator.CreateInstance(type, true);
-			}
-			catch (MissingMethodException) {
-				return RuntimeHelpers.GetUninitializedObject(type);
-			}
 		}
 	}
 }
