@@ -138,7 +138,15 @@ public class ADsManager : MonoBehaviour
             adUnitId = test_banner_id;
         }
 
+        // A view left from an earlier try that timed out or failed is destroyed first.
+        if (banner != null) {
+            banner.Destroy();
+        }
+
         banner = new BannerView(adUnitId, GoogleMobileAds.Api.AdSize.Banner, GoogleMobileAds.Api.AdPosition.Top);
+        // The new view has no handlers yet, and an earlier failure no longer counts.
+        IsRegistedCallBack = false;
+        IsBannerFailedtoLoad = false;
         
         AdRequest request = new AdRequest.Builder().Build();
 
@@ -146,8 +154,7 @@ public class ADsManager : MonoBehaviour
 
 
 
-        // Handlers are attached only to the first BannerView; a later view created after a timeout
-        // gets no load or failure callbacks.
+        // Handlers are attached once to each new BannerView.
         if (!IsRegistedCallBack)
         {
             banner.OnAdLoaded +=
@@ -231,6 +238,7 @@ public class ADsManager : MonoBehaviour
                     next(this.errorCode);
                 }
 
+                App.Instance.Sound.Fx.Volumn = 1f;
                 yield break;
             }
         }
@@ -238,10 +246,13 @@ public class ADsManager : MonoBehaviour
         // 광고 표시 준비 완료
         PlayRewardAD();
 
-        // isReserved clears in OnOpenRewardAD; if the ad never opens, this loop does not end.
-        while (isReserved) {
+        // isReserved clears in OnOpenRewardAD; an ad that has not opened in 10 seconds is given up.
+        float reservedTime = 0f;
+        while (isReserved && reservedTime < 10f) {
             yield return null;
+            reservedTime += Time.deltaTime;
         }
+        isReserved = false;
 
         while (isOpenAD)
         {
@@ -256,7 +267,6 @@ public class ADsManager : MonoBehaviour
         if (this.errorCode == 0) {            
         }
 
-        // Effect volume is restored only on the shown path; the early error returns leave it at 0.
         App.Instance.Sound.Fx.Volumn = 1f;        
         next(this.errorCode);
     }
@@ -444,6 +454,7 @@ public class ADsManager : MonoBehaviour
 
     public void HandleInterstitialAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
+        interstitialAd.Destroy();
         RequestInterstitialAd();
     }
 

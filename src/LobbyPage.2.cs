@@ -831,6 +831,7 @@ public partial class LobbyPage : App.Page
     {
         foreach (var item in this.scrollviewBttnCancelers)
             item.Dispose();
+        this.scrollviewBttnCancelers.Clear();
 
 
         this.bind.FirmingZombieUI.gameObject.SetActive(false);

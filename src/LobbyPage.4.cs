@@ -193,9 +193,8 @@ public partial class LobbyPage : App.Page {
 			}
 
 			var recTr = itemInfo.gameObject.GetComponent<RectTransform>();
-			// The next row is measured from this row's actual anchored position and not from the
-			// running total, so any manual offset in the prefab is kept.
-			newPos = recTr.anchoredPosition3D;
+			// The row takes the computed position; the next row is placed below it.
+			recTr.anchoredPosition3D = newPos;
 		}
 
 		// The bottom padding reserves half a row plus a trait panel under the last unlocked row,
@@ -389,9 +388,9 @@ public partial class LobbyPage : App.Page {
 		var tern = 1f/ App.Instance.GameData.MaxNormalStage;
 
 		int maxStage = this.App.UserProperty.MaxClearedStage;
-		// This is integer ceiling division, one title line for each 50 cleared stages or part of
-		// one. For example, 120 gives 3 lines and 0 gives none.
-		int titleCount = (maxStage + 50 - 1) / 50;
+		// This is integer ceiling division, one title line for each 50 stages or part of one, up to
+		// the stage after the last cleared. For example, 120 gives 3 lines and 0 gives one.
+		int titleCount = (maxStage + 1 + 50 - 1) / 50;
 		int count = 1;
 
 		for (int i = 0; i < titleCount; i++) {

@@ -29,9 +29,10 @@ public partial class LobbyPage : App.Page
             // rather than the last one.
             var stageNumber = stageBttnDic[stageBttn];
 
-            // Stages above MaxClearedStage show the lock icon and get no click subscription. For
-            // example, with MaxClearedStage 5, stages 1 to 5 are playable and stage 6 is locked.
-            if (stageNumber > App.UserProperty.MaxClearedStage)
+            // Stages above the one after MaxClearedStage show the lock icon and get no click
+            // subscription. For example, with MaxClearedStage 5, stages 1 to 6 are playable and
+            // stage 7 is locked.
+            if (stageNumber > App.UserProperty.MaxClearedStage + 1)
             {
                 stageBttnLockIconDic[stageBttn].SetActive(true);
             }

@@ -127,6 +127,7 @@ public class MgDownloader
 			bool bIsEmptyDirectory = string.IsNullOrEmpty(strFoundDataFullName);
 			if (!bIsEmptyDirectory)
 			{
+				kRequest.Dispose();
 				// @brief : 이전에 저장된 데이터를 Sprite로 만들고 MorePatchData에 넣어줌
 				yield return CreateSpriteByPastCachedData(kPatchData, strFoundDataFullName);
 				yield break;
@@ -136,6 +137,7 @@ public class MgDownloader
 			#if UNITY_EDITOR || DEVELOPMENT_BUILD
 			Debug.LogWarning("MoreGame : " + kRequest.error);
 			#endif
+			kRequest.Dispose();
 			
 			// 비정상적인 패치라면 리턴리턴리턴
 			yield break;
@@ -150,6 +152,7 @@ public class MgDownloader
 		kPatchData.SetSprite(kCreateSprite);
 
 		yield return m_kImageCache.CacheTexture(kDownloadHandlerTexture.data, strAppName, kPatchData.GetFileName());
+		kRequest.Dispose();
 	}
 
 	private IEnumerator CreateSpriteByCachedData(MgPatchData kPatchData, string strAppName)

@@ -136,7 +136,10 @@ public class MgPatch : Dictionary<string, MgPatchData>
 			}
 
 			// Deny 리스트에 등록되어 있지 않다면, Allow리스트가 비어있는지 체크
-			return bCheckAllowCountries;
+			if (bCheckAllowCountries)
+			{
+				return true;
+			}
 		}
 
 		// Allow리스트 쿼리 대문자로 셋팅
@@ -187,6 +190,12 @@ public class MgPatch : Dictionary<string, MgPatchData>
 
 	private void CheckInstalled()
 	{
+		// 설치 확인은 안드로이드(JNI)에서만 가능
+		if (Application.platform == RuntimePlatform.IPhonePlayer)
+		{
+			return;
+		}
+
 		AndroidJavaClass player =
 			new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject activity =
@@ -203,7 +212,15 @@ public class MgPatch : Dictionary<string, MgPatchData>
 			patchData = pair.Value;
 			launchIntent = pm.Call<AndroidJavaObject>("getLaunchIntentForPackage", strKey);
 			patchData.SetInstalled(!(launchIntent == null));
+			if (launchIntent != null)
+			{
+				launchIntent.Dispose();
+			}
 		}
+
+		pm.Dispose();
+		activity.Dispose();
+		player.Dispose();
 	}
 
 	private int RandomValue(int nRange)

@@ -59,6 +59,7 @@ public class MgPatcher
 		yield return a_kRequest.Send();
 
 		EMgPatcherResult a_eResult = Receive(a_kRequest);
+		a_kRequest.Dispose();
 		SendResult(a_eResult, m_kPatch);
 		// 실패(목록 없음 포함)도 리스너에게 알려 타이틀이 계속 진행되게 함
 		if (a_eResult != EMgPatcherResult.SUCCESS)

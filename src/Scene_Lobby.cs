@@ -104,7 +104,7 @@ public class Scene_Lobby : MonoBehaviour {
 	// 빈 씬이 모르는 배치: 줄서기 버튼은 자기 그룹 아래, 생성기의 휴지통은 휴지통 컴포넌트를 가진다.
 	// 생성기 튜토리얼은 자기 오브젝트를 켜고 끄며 생성기를 지켜보고, 생성기 버튼은 전환을 부른다.
 	// 로비가 스스로 여는 팝업은 씬에 꺼진 채 저장된다. 국가별 안내는 캔디 상점 안에 있다.
-	// 팝업이 켜고 끄는 그룹은 자기 부품을 품는다.
+	// 팝업이 켜고 끄는 그룹은 자기 부품을 품는다. 좀비 강화 줄과 특성 패널은 높이를 가진다.
 	void Awake() {
 		CandyShopInfo.transform.SetParent(CandyShopUI.transform);
 		StandLineButton.transform.SetParent(StandLineGroup.transform);
@@ -114,6 +114,8 @@ public class Scene_Lobby : MonoBehaviour {
 		under(levelUp.AddInfoObject, levelUp.AddInfoText);
 		UIFirmingZombieItem row = FirmingZombieUI.Item;
 		under(row.TraitObj, row.TraitName, row.TraitDiscript, row.TraitLevelUpGem, row.TraitChangeButton);
+		row.GetComponent<RectTransform>().sizeDelta = new Vector2(0f, 160f);
+		row.TraitObj.GetComponent<RectTransform>().sizeDelta = new Vector2(0f, 100f);
 		under(DispatchCompleteUI.BonusObj, DispatchCompleteUI.BonusGold);
 		Destroy(CreateSelector.ZombieTrash);
 		CreateSelector.ZombieTrash = ZombieTrash.gameObject;

@@ -126,7 +126,7 @@ public class TitlePage_Mobile : TitlePage
                     // Waits only for the retry to be pressed; the outer loop then checks
                     // IsConnected again. Choosing to skip makes the outer loop end on its next
                     // check.
-                    while (!retryIAPInit){
+                    while (!retryIAPInit && !ignoreIAPInit){
                         yield return null;
                     }
                 }

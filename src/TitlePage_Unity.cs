@@ -73,6 +73,12 @@ public class TitlePage_Unity : TitlePage
                             GameObject.Destroy(initObj);
                         });
                     }
+                    else
+                    {
+                        // 이미 연결됐다면 기다릴 것 없이 바로 루프로 돌아간다.
+                        App.RequestWaitBackkey--;
+                        isWaitFlagNetwork = false;
+                    }
                 };
 
                 showRetryConnectPopup(retryConnect);

@@ -60,7 +60,7 @@ public class UIBannerBackImage : MonoBehaviour {
         {
             var diff = c1 - c2;
 
-            if (diff.r <= 0.01f && diff.g <= 0.01f && diff.b <= 0.01f)
+            if (Mathf.Abs(diff.r) <= 0.01f && Mathf.Abs(diff.g) <= 0.01f && Mathf.Abs(diff.b) <= 0.01f)
                 return true;
 
             return false;

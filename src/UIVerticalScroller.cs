@@ -29,6 +29,10 @@ public class UIVerticalScroller : MonoBehaviour {
 			return isAllowed;
 		}
 		set {
+			// 막히기 전에 잡고 있던 터치를 놓는다.
+			if(!value) {
+				OnMouseUp();
+			}
 			isAllowed = value;
 			if(isAllowed) {
 				SelfCollider.enabled = true;

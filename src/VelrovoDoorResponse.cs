@@ -36,9 +36,13 @@ public class VelrovoDoorResponse : MonoBehaviour
 
 		if (www.error == null)
 		{
-			int x = int.Parse(www.text);
+			int x;
 
-			if (x <= 0)
+			if (!int.TryParse(www.text, out x))
+			{
+				OnReponseError();
+			}
+			else if (x <= 0)
 			{
 				OnResponseNotYet();
 			}

@@ -32,7 +32,7 @@ public class ZombieStateLobby_Stroll : FSMState {
 		owner.transform.rotation = Quaternion.Euler(UnityEngine.Vector3.zero);
 		owner.SetFaceDir(new Vector3(UnityEngine.Random.value-0.5f, -1f, 0).normalized);
 		// First wait is random in [0, 3) seconds.
-		idiotTime = UnityEngine.Random.value * idiotTime;
+		idiotTime = UnityEngine.Random.value * 3f;
 
 		strollPattern_Move = delegate {
 			// Outside the fence it walks back faster (1.2 compared with 0.33 per second).
@@ -63,6 +63,9 @@ public class ZombieStateLobby_Stroll : FSMState {
 		owner.Animator.speed = 0.75f * CommonResources.GetTotalSpeedBuff();
 		this.calcNewAroundPos(); 
 		strollPattern = (outOfFence) ? strollPattern_Move : strollPattern_Idle;
+		if(outOfFence) {
+			owner.Animator.Play("Move");
+		}
 	}
 	// ------------------------------------------------------------------
 	public override void Doing(){

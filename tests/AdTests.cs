@@ -19,12 +19,6 @@ public class AdTests
 
 	static string offer(int i) => "Scene_Lobby/CandyShopUI/Item" + i + "/BuyButton";
 
-	// The network goes away (or comes back) while the game runs.
-	static void network(bool on) {
-		typeof(Application).Assembly.GetType("UnityEngine.Settings").GetField("Reachability", BindingFlags.Static | BindingFlags.NonPublic)
-			.SetValue(null, on ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable);
-	}
-
 	// Clicks an offer and waits for its result; true when an ad played (the app paused meanwhile).
 	static bool watch(int i) {
 		bool paused = false;
@@ -78,7 +72,7 @@ public class AdTests
 			Assert.False(Player.Click(offer(i)));
 
 		// Back online, the reopened shop connects the store; an offer then grants once.
-		network(true);
+		Game.Network(true);
 		Game.Click("CandyBackButton");
 		Game.Click("CandyShopButton");
 		Game.RunUntil(() => Game.IsActive("Scene_Lobby/CandyShopUI/Goods Item 4"), 5f, "the packs");
@@ -101,25 +95,62 @@ public class AdTests
 		RewardBasedVideoAd.Instance.OnAdRewarded += app.ADs.HandleRewardBasedAdRewarded;
 
 		// Other codes (2: offline at the click): the generic splash, no buff.
-		network(false);
+		Game.Network(false);
 		Assert.False(watch(1));
-		network(true);
+		Game.Network(true);
 		Assert.Equal(app.Lang.Word(401001), app.Splash.Message.text);
 		Assert.False(CommonResources.IsUnderBuffAttack);
 
 		// The network drops while an ad plays: the reward comes, and every reload after it fails.
 		Game.Click(offer(0));
-		network(false);
+		Game.Network(false);
 		Game.RunUntil(() => CommonResources.IsUnderBuffGold, 10f);
 		Player.Run(3f);
 		Assert.False(RewardBasedVideoAd.Instance.IsLoaded());
 
 		// 4: loading failed twice and more: the reward is granted with a splash.
-		network(true);
+		Game.Network(true);
 		Player.Run(0.5f);
 		Assert.False(watch(2));
 		Assert.True(CommonResources.IsUnderBuffSpeed);
+		Assert.Equal(1f, app.Sound.Fx.Volumn);
 		typeof(ADsManager).GetField("loadFailCount", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
+	}
+
+	[Fact]
+	public void AnAdThatNeverOpensIsGivenUpWithoutAReward() {
+		shop("UNITY_PLATFORM=android");
+		// The plugin reports nothing after Show: no open, reward or close.
+		var ad = RewardBasedVideoAd.Instance;
+		EventHandler<EventArgs> open = (EventHandler<EventArgs>)Delegate.CreateDelegate(typeof(EventHandler<EventArgs>), app.ADs, "OnOpenRewardAD");
+		ad.OnAdOpening -= open;
+		ad.OnAdRewarded -= app.ADs.HandleRewardBasedAdRewarded;
+		ad.OnAdClosed -= app.ADs.HandleRewardBasedAdClosed;
+		Game.Click(offer(0));
+		Game.RunUntil(() => !app.Blocker.activeSelf, 15f, "the given-up ad");
+		Assert.Equal(app.Lang.Word(401000), app.Splash.Message.text);
+		Assert.False(CommonResources.IsUnderBuffGold);
+		Assert.Equal(1f, app.Sound.Fx.Volumn);
+	}
+
+	[Fact]
+	public void BannerThatFailedToLoadIsTriedAgainInTheNextLobby() {
+		app = Game.Start(null, "UNITY_PLATFORM=android");
+		Game.RunUntil(() => Game.IsActive("Scene_Title/StartButton"), 60f, "the start button");
+		Game.Click("Scene_Title/StartButton");
+		Game.RunUntil(() => app.ADs.Banner != null, 30f, "the banner request");
+		Game.Network(false);
+		Player.Run(1f);
+		Game.Network(true);
+		Assert.False(app.ADs.IsBannerLoaded);
+
+		Game.Click("ToBattleButton");
+		Player.Run(1f);
+		Game.Click("Scene_Lobby/StageSelectUI/RefLine/Items0/SelectButton");
+		Game.RunUntil(() => Game.IsActive("Scene_Battle/ExitGameBttn"), 10f, "the battle");
+		Game.Click("Scene_Battle/ExitGameBttn");
+		Game.RunUntil(() => app.ADs.IsBannerInitialized, 30f, "the banner");
+		Assert.True(app.ADs.Banner.IsVisible);
 	}
 
 	[Fact]

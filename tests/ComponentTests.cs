@@ -1,4 +1,7 @@
 // Issue 10: the partner reward check behind the lobby's more-games button, and the object pools.
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -43,6 +46,28 @@ public class ComponentTests
 		Game.Click("Scene_Lobby/MoreGames");
 		Game.RunUntil(() => !app.Blocker.activeSelf, 10f, "the failed check");
 		Assert.Equal(200, app.UserProperty.Gem.Value);
+
+		// A server that answers with a page instead of a number.
+		using (HttpListener page = new HttpListener()) {
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			page.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			page.Start();
+			page.BeginGetContext(result => {
+				HttpListenerResponse response = page.EndGetContext(result).Response;
+				byte[] body = Encoding.UTF8.GetBytes("<html>busy</html>");
+				response.OutputStream.Write(body, 0, body.Length);
+				response.Close();
+			}, null);
+			app = Game.Start(null, "UNITY_HOST_MAP=http://rewards.example:33364=http://127.0.0.1:" + port);
+			Game.ToLobby();
+			Game.Click("Scene_Lobby/MoreGames");
+			Game.RunUntil(() => !app.Blocker.activeSelf, 10f, "the unreadable answer");
+			Assert.False(Game.IsActive("VelrovoDoorResponse"));
+			Assert.Equal(200, app.UserProperty.Gem.Value);
+		}
 	}
 
 	[Fact]

@@ -41,7 +41,8 @@ public class CrossPromotionTests
 			patch.Add(Item("denied", deny: "fr,de"));
 			patch.Add(Item("g0", allow: "us,de"));
 			patch.Add(Item("g1", deny: "US"));
-			for (int i = 2; i < count; i++)
+			patch.Add(Item("g2", allow: "FR,DE", deny: "US"));
+			for (int i = 3; i < count; i++)
 				patch.Add(Item("g" + i));
 			if (count == 11) {
 				Assert.Equal(EMgPatcherResult.LIST_EMPTY, patch.ListPulling());
@@ -78,6 +79,13 @@ public class CrossPromotionTests
 		Game.Click(Window + "/Close");
 		Game.RunUntil(() => Game.IsActive(Start), 30f, "the start button");
 		Assert.False(Game.IsActive(Window));
+	}
+
+	[Fact]
+	public void OnIosTheGamesOpenTheirAppStorePages() {
+		StartToWindow(null, "UNITY_HOST_MAP=" + Game.Servers(), "UNITY_PLATFORM=ios");
+		Game.Click(Window + "/GameButtons0.GoMarketButton");
+		Assert.StartsWith("http://itunes.apple.com/app/id90000000", Application.OpenedURLs.Last());
 	}
 
 	[Fact]

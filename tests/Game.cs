@@ -48,6 +48,12 @@ public static class Game
 		}
 	}
 
+	// The network goes away (or comes back) while the game runs.
+	public static void Network(bool on) {
+		typeof(Application).Assembly.GetType("UnityEngine.Settings").GetField("Reachability", BindingFlags.Static | BindingFlags.NonPublic)
+			.SetValue(null, on ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable);
+	}
+
 	public static bool IsActive(string path) {
 		return Player.Find(path) != null;
 	}

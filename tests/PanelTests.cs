@@ -43,9 +43,9 @@ public class PanelTests
 	}
 
 	[Fact]
-	public void StageSelectOpensStagesUpToBestClearedAndStartsTheChosenOne() {
+	public void StageSelectOpensStagesUpToTheOneAfterBestClearedAndStartsTheChosenOne() {
 		Game.Start();
-		LobbyPage page = Game.ToLobby(u => u.MaxClearedStage = 60);
+		LobbyPage page = Game.ToLobby(u => u.MaxClearedStage = 50);
 		Game.Click("ToBattleButton");
 		Player.Run(1f);
 		const string line2 = "Scene_Lobby/StageSelectUI/Line (3)/";

@@ -84,6 +84,18 @@ public class ResearchTests
 	}
 
 	[Fact]
+	public void CreatureRowsStackDownAndMakeRoomForATraitPanel() {
+		Game.Start();
+		Game.ToLobby(u => { u.ZombieMakeCountDic[104] = 1; u.ZombieLevelDic[102] = 150; u.ZombieTraitDic[102] = eTraitType.Power; });
+		open("FirmingZombieButton");
+		System.Func<int, float> y = id => Player.Find("Scene_Lobby/FirmingZombieUI/Item (" + id + ")").transform.localPosition.y;
+		// A 160 row takes 180; the trait panel under 102 adds its 100.
+		Assert.Equal(y(101) - 180f, y(102), 3);
+		Assert.Equal(y(102) - 280f, y(103), 3);
+		Assert.Equal(y(103) - 180f, y(104), 3);
+	}
+
+	[Fact]
 	public void TraitUnlocksAtLevel101AndRerollsForGems() {
 		Game.Start();
 		// The account level-up on the way adds 5 gems: 19, and 9 after one reroll.

@@ -49,4 +49,17 @@ public class TitleTests
 		Assert.IsType<LobbyPage>(app.CurrentPage);
 		Assert.False(Application.quitRequested);
 	}
+
+	[Fact]
+	public void RetryAfterTheNetworkCameBackLeavesTheBackKeyWorking() {
+		App app = Game.Start(null, "UNITY_REACHABILITY=none");
+		Game.RunUntil(() => Game.IsActive(Popup + "MButton"), 15f, "the retry popup");
+		Game.Network(true);
+		Player.Run(1f);
+		Game.Click(Popup + "MButton");
+		Game.ToLobby();
+		Player.PressKey(KeyCode.Escape);
+		Player.Frame();
+		Assert.True(Game.IsActive("App/GameExitWindow"));
+	}
 }

@@ -1,17 +1,24 @@
 // Stand-in for UnityEngine.AndroidJavaObject: a Java object of the device stand-in. It answers only
 // the calls the installed-app check makes; installed packages come from the setting DEVICE_PACKAGES
-// (a comma list).
+// (a comma list). There is no Java VM on iOS: making one there fails, as JNI does.
 using System;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         private readonly string className;
 
         public AndroidJavaObject(string className)
         {
+            if (Application.platform == RuntimePlatform.IPhonePlayer)
+                throw new NotSupportedException("JNI: no Java VM on iOS");
             this.className = className;
+        }
+
+        // Lets go of the Java reference (nothing is held here).
+        public void Dispose()
+        {
         }
 
         public T GetStatic<T>(string fieldName)

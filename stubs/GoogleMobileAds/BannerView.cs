@@ -1,11 +1,13 @@
 // Stand-in for GoogleMobileAds.Api.BannerView: loads like the plugin (shown once loaded) and keeps
-// whether it is visible; nothing is drawn.
+// whether it is visible; nothing is drawn. A destroyed banner raises no more events.
 using System;
 
 namespace GoogleMobileAds.Api
 {
     public class BannerView
     {
+        private bool destroyed;
+
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
@@ -19,9 +21,15 @@ namespace GoogleMobileAds.Api
         {
             AdLoader.Load(() =>
             {
+                if (destroyed)
+                    return;
                 IsVisible = true;
                 OnAdLoaded?.Invoke(this, EventArgs.Empty);
-            }, args => OnAdFailedToLoad?.Invoke(this, args));
+            }, args =>
+            {
+                if (!destroyed)
+                    OnAdFailedToLoad?.Invoke(this, args);
+            });
         }
 
         public void Show()
@@ -31,6 +39,13 @@ namespace GoogleMobileAds.Api
 
         public void Hide()
         {
+            IsVisible = false;
+        }
+
+        // A destroyed banner is gone from the screen and raises no more events.
+        public void Destroy()
+        {
+            destroyed = true;
             IsVisible = false;
         }
     }

@@ -138,6 +138,7 @@ namespace UnityEngine
 
 		public Vector3 anchoredPosition3D {
 			get { return localPosition; }
+			set { localPosition = value; }
 		}
 
 		public Vector2 sizeDelta {

@@ -1,12 +1,13 @@
 // Stand-in for UnityEngine.Networking's UnityWebRequest (the Unity 5.6 API: Send, isError) and its
 // download handlers, over the player's network layer. isError is true on a network error or an
 // HTTP status of 400 or more.
+using System;
 using System.Net.Http;
 using System.Text;
 
 namespace UnityEngine.Networking
 {
-	public class UnityWebRequest
+	public class UnityWebRequest : IDisposable
 	{
 		readonly string target;
 		WebCall call;
@@ -43,6 +44,12 @@ namespace UnityEngine.Networking
 		public bool isDone { get { return operation != null && operation.isDone; } }
 
 		public bool isError { get { return isDone && call.error != null; } }
+
+		// Lets go of the response; the request is not read after this.
+		public void Dispose() {
+			call = null;
+			downloadHandler = null;
+		}
 	}
 
 	public class DownloadHandler
