@@ -1,6 +1,5 @@
 // Issue 10: the partner reward check behind the lobby's more-games button, and the object pools.
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -49,10 +48,7 @@ public class ComponentTests
 
 		// A server that answers with a page instead of a number.
 		using (HttpListener page = new HttpListener()) {
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			int port = Game.FreePort();
 			page.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			page.Start();
 			page.BeginGetContext(result => {

@@ -108,11 +108,17 @@ public static class Game
 
 	static readonly List<Process> servers = new List<Process>();
 
-	static int startServer(string script) {
+	/// <summary>A loopback port that nothing listens on now.</summary>
+	public static int FreePort() {
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
+		return port;
+	}
+
+	static int startServer(string script) {
+		int port = FreePort();
 		Process process = Process.Start(new ProcessStartInfo("python3", "\"" + script + "\" " + port) { UseShellExecute = false });
 		servers.Add(process);
 		AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (!process.HasExited) process.Kill(); };
