@@ -9,7 +9,7 @@ using UniRx;
 /// Root of the boot scene ("App"): holds the managers and the shared UI (popups, splash, blocker,
 /// loading curtain), the page switch, the back key and the game clock. At start it asks for
 /// consent where the device's country needs it, then creates the title page.
-/// The player data members are in App.2.cs, the creature roster in App.3.cs.
+/// The player data members are in App.PlayerData.cs, the creature roster in App.Zombies.cs.
 /// </summary>
 public partial class App : MonoBehaviour
 {
