@@ -1,4 +1,4 @@
-// Issue 9: the shop's ad offers (rewarded video, buff, cooldown), their result codes, banners,
+// The shop's ad offers (rewarded video, buff, cooldown), their result codes, banners,
 // interstitials and the level-up popup's ad.
 using System;
 using System.Reflection;

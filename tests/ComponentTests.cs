@@ -1,4 +1,4 @@
-// Issue 10: the partner reward check behind the lobby's more-games button, and the object pools.
+// The partner reward check behind the lobby's more-games button, and the object pools.
 using System.Net;
 using System.Text;
 using UnityEngine;

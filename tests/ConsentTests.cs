@@ -1,4 +1,4 @@
-// Issue 10: the EU and KR consent windows App shows at start before the title.
+// The EU and KR consent windows App shows at start before the title.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

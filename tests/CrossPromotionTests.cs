@@ -1,4 +1,4 @@
-// Issue 5: the cross promotion "more games" window at the title, with the list/icon server of
+// The cross promotion "more games" window at the title, with the list/icon server of
 // stubs/servers (cdn/new_morelist/hard/morelist.json).
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Issue 8: dispatch sends creatures away for minutes, counts down, pays gold (level scale, invention
+// Dispatch sends creatures away for minutes, counts down, pays gold (level scale, invention
 // bonus) and maybe candy, or returns them unpaid when called back; it lasts over a restart.
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 3: every lobby button reaches its panel, once per click; the back key closes what it opened.
+// Every lobby button reaches its panel, once per click; the back key closes what it opened.
 using System;
 using GameServices;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Issue 8: achievements, stage select, showdown, libraries and the other lobby panels.
+// Achievements, stage select, showdown, libraries and the other lobby panels.
 using System;
 using System.Linq;
 using GameServices;

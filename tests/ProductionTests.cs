@@ -1,4 +1,4 @@
-// Issue 6: the lobby's creatures and their production, through LobbyPage as the game starts it.
+// The lobby's creatures and their production, through LobbyPage as the game starts it.
 using System;
 using System.Linq;
 using UnityEngine;

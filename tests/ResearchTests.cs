@@ -1,4 +1,4 @@
-// Issue 7: gold and gems, creature / battle / product research, inventions and the account level.
+// Gold and gems, creature / battle / product research, inventions and the account level.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

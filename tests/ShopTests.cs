@@ -1,4 +1,4 @@
-// Issue 9: the candy shop over the store stand-in: unpaid and paid purchases, remove-ads
+// The candy shop over the store stand-in: unpaid and paid purchases, remove-ads
 // packs, and purchases recovered at the next start.
 using System;
 using System.Collections.Generic;
@@ -26,7 +26,7 @@ public class ShopTests : IDisposable
 		items = Game.Field<Dictionary<string, UICandyShopItem>>(lobby, "buyCandyItems");
 	}
 
-	static Transform first(int i) => Player.Find("Scene_Lobby/CandyShopUI").transform.GetChild(i);
+	static Transform child(int i) => Player.Find("Scene_Lobby/CandyShopUI").transform.GetChild(i);
 
 	// Clicks the pack and waits for the store's answer (the button back).
 	static void buy(string id) {
@@ -41,8 +41,8 @@ public class ShopTests : IDisposable
 	public void RemoveAdsPacksComeFirstAndAnUnpaidClickGivesNothing() {
 		openShop();
 		// While banners are on the remove-ads packs come first.
-		Assert.Equal(first(0), items["com.solvovo.removeads.price10000"].transform);
-		Assert.Equal(first(1), items[NoAds].transform);
+		Assert.Equal(child(0), items["com.solvovo.removeads.price10000"].transform);
+		Assert.Equal(child(1), items[NoAds].transform);
 
 		long gem = app.UserProperty.Gem.Value, gold = app.UserProperty.Gold.Value;
 		buy(Pack);
@@ -75,7 +75,7 @@ public class ShopTests : IDisposable
 		Assert.False(up.AllowADBanner || app.ADs.Banner.IsVisible);
 		// The remove-ads packs leave the list; the big normal packs come first.
 		Assert.False(items[NoAds].gameObject.activeSelf);
-		Assert.Equal(first(0), items[Pack].transform);
+		Assert.Equal(child(0), items[Pack].transform);
 		Assert.Empty(StoreService.PendingPurchases);
 
 		// A new device with the same store account has no banners either.

@@ -1,4 +1,4 @@
-// Issue 4: boot to the title and into the lobby on each platform, the offline retry popup, and
+// Boot to the title and into the lobby on each platform, the offline retry popup, and
 // the data one run saves for the next.
 using System;
 using System.Reflection;
