@@ -360,34 +360,34 @@ public partial class LobbyPage : App.Page
         {
             // Editor-only cheat keys. First ends after one matching frame and Repeat subscribes
             // again, so each key works on every press.
-            var helperAAACCancel = Observable.Repeat(Observable.Where(Observable.EveryUpdate(), _ => Input.GetKeyUp(KeyCode.L)).First()).Subscribe(_ =>
+            var cheatExpCancel = Observable.EveryUpdate().Where(_ => Input.GetKeyUp(KeyCode.L)).First().Repeat().Subscribe(_ =>
             {
                 // Grants the EXP value stored for the current account level.
                 App.AddExp(App.GameData.AccountDic[up.AccountLevel].EXP, changeAccountLevel);
             });
-            OnDisposed.SubscribeOnce(helperAAACCancel.Dispose);
+            OnDisposed.SubscribeOnce(cheatExpCancel.Dispose);
 
             // This one uses GetKey instead of GetKeyUp, so holding the key adds gold on every
             // frame it is down.
-            var helperAACCancel = Observable.Repeat(Observable.Where(Observable.EveryUpdate(), _ => Input.GetKey(KeyCode.Alpha1)).First()).Subscribe(_ =>
+            var cheatGoldCancel = Observable.EveryUpdate().Where(_ => Input.GetKey(KeyCode.Alpha1)).First().Repeat().Subscribe(_ =>
             {
                 changeGold(50000000);
             });
-            OnDisposed.SubscribeOnce(helperAACCancel.Dispose);
+            OnDisposed.SubscribeOnce(cheatGoldCancel.Dispose);
 
-            var helperABCCancel = Observable.Repeat(Observable.Where(Observable.EveryUpdate(), _ => Input.GetKeyUp(KeyCode.Alpha2)).First()).Subscribe(_ =>
+            var cheatGemCancel = Observable.EveryUpdate().Where(_ => Input.GetKeyUp(KeyCode.Alpha2)).First().Repeat().Subscribe(_ =>
             {
                 changeGem(10000);
             });
-            OnDisposed.SubscribeOnce(helperABCCancel.Dispose);
+            OnDisposed.SubscribeOnce(cheatGemCancel.Dispose);
 
-            var helperBAAAACancel = Observable.Repeat(Observable.Where(Observable.EveryUpdate(), _ => Input.GetKeyUp(KeyCode.A)).First()).Subscribe(_ =>
+            var cheatSplashCancel = Observable.EveryUpdate().Where(_ => Input.GetKeyUp(KeyCode.A)).First().Repeat().Subscribe(_ =>
             {
                 App.ShowSplash("Splash 버그 테스트");
             });
-            OnDisposed.SubscribeOnce(helperBAAAACancel.Dispose);
+            OnDisposed.SubscribeOnce(cheatSplashCancel.Dispose);
 
-            var helperBAACCancel = Observable.Repeat(Observable.Where(Observable.EveryUpdate(), _ => Input.GetKeyUp(KeyCode.S)).First()).Subscribe(_ =>
+            var cheatShowdownResetCancel = Observable.EveryUpdate().Where(_ => Input.GetKeyUp(KeyCode.S)).First().Repeat().Subscribe(_ =>
             {
                 App.ShowSplash("쇼다운 기록 리셋\n모든 쇼다운 가능");
                 App.UserProperty.CoolTimeDic[eCoolTime.ShowdownClose] = App.CurrentTime + App.GameData.ShowdownOpenDuration;
@@ -418,9 +418,9 @@ public partial class LobbyPage : App.Page
                     OnDisposed.SubscribeOnce(refreshCoolTimeTextCancel.Dispose);
                 }
             });
-            OnDisposed.SubscribeOnce(helperBAACCancel.Dispose);
+            OnDisposed.SubscribeOnce(cheatShowdownResetCancel.Dispose);
 
-            var helperBABCancel = Observable.Repeat(Observable.Where(Observable.EveryUpdate(), _ => Input.GetKeyUp(KeyCode.R)).First()).Subscribe(_ =>
+            var cheatPurchaseResetCancel = Observable.EveryUpdate().Where(_ => Input.GetKeyUp(KeyCode.R)).First().Repeat().Subscribe(_ =>
             {
                 string removeAd = "UM_InAppPurchaseManagerproductID_RemoveAD";
                 if (PlayerPrefs.HasKey(removeAd))
@@ -431,32 +431,32 @@ public partial class LobbyPage : App.Page
                     PlayerPrefs.DeleteKey(removeAd);
                 }
             });
-            OnDisposed.SubscribeOnce(helperBABCancel.Dispose);
+            OnDisposed.SubscribeOnce(cheatPurchaseResetCancel.Dispose);
 
-            var helperBBACancel = Observable.Repeat(Observable.Where(Observable.EveryUpdate(), _ => Input.GetKeyUp(KeyCode.O)).First()).Subscribe(_ =>
+            var cheatOverloadResetCancel = Observable.EveryUpdate().Where(_ => Input.GetKeyUp(KeyCode.O)).First().Repeat().Subscribe(_ =>
             {
                 up.CoolTimeDic[eCoolTime.Overload] = App.CurrentTime;
                 App.ShowSplash("오버로드 쿨타임 초기화");
             });
-            OnDisposed.SubscribeOnce(helperBBACancel.Dispose);
+            OnDisposed.SubscribeOnce(cheatOverloadResetCancel.Dispose);
 
-            var helperBBCCancel = Observable.Repeat(Observable.Where(Observable.EveryUpdate(), _ => Input.GetKeyUp(KeyCode.P)).First()).Subscribe(_ =>
+            var cheatRatePopupCancel = Observable.EveryUpdate().Where(_ => Input.GetKeyUp(KeyCode.P)).First().Repeat().Subscribe(_ =>
             {
                 App.ShowRatePopup();
             });
-            OnDisposed.SubscribeOnce(helperBBCCancel.Dispose);
+            OnDisposed.SubscribeOnce(cheatRatePopupCancel.Dispose);
         }
 
         // Each button uses the same pattern: First completes after one click and Repeat subscribes
         // again, so every click is handled.
-        Observable.Repeat(Observable.First(bind.ToBattleButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.ToBattleButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             // The lobby is recorded as closed before going to battle.
             recordClosedLobby();
             isStageSelectUIOpen(_);
         });
 
-        Observable.Repeat(Observable.First(bind.ShowdownButton.Button.OnClickAsObservable())).Subscribe(_ =>
+        bind.ShowdownButton.Button.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             isShowdownWindowOpen(_);
         });
@@ -465,7 +465,7 @@ public partial class LobbyPage : App.Page
 
         App.NewbieBlockTransform = bind.NewbieBoundDummy;
 
-        Observable.Repeat(Observable.First(bind.NewbieButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.NewbieButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             // Until tutorial step 101, the newbie, achievement and dispatch buttons only show a
             // notice.
@@ -485,10 +485,10 @@ public partial class LobbyPage : App.Page
             }
         });
 
-        Observable.Repeat(Observable.First(bind.RewardsButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.RewardsButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
-            List<int> currentZomIDs = App.GetCurrentZombies().Select((z => z.ID)).ToList();
-            List<int> currentMonIDs = App.GetCurrentMonsters().Select((m => m.ID)).ToList();
+            List<int> currentZomIDs = App.GetCurrentZombies().Select(z => z.ID).ToList();
+            List<int> currentMonIDs = App.GetCurrentMonsters().Select(m => m.ID).ToList();
             if (UIRewardUnit.IsExistReward(App.GameData.ZombieRewardDic, up.ZomRewardTakeDateDic, currentZomIDs)
             || UIRewardUnit.IsExistReward(App.GameData.MonsterRewardDic, up.MonRewardTakeDateDic, currentMonIDs))
             {
@@ -498,7 +498,7 @@ public partial class LobbyPage : App.Page
             isRewardsParentOpen(_);
         });
 
-        Observable.Repeat(Observable.First(bind.AchieveButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.AchieveButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             if (App.UserProperty.Tutorial < 101)
             {
@@ -509,17 +509,17 @@ public partial class LobbyPage : App.Page
             isAchieveUIOpen(_);
         });
 
-        Observable.Repeat(Observable.First(bind.LibraryZombieButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.LibraryZombieButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             isLibraryZombieUIOpen(_);
         });
 
-        Observable.Repeat(Observable.First(bind.LibraryMonsterButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.LibraryMonsterButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             isLibraryMonsterUIOpen(_);
         });
 
-        Observable.Repeat(Observable.First(bind.CandyShopButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.CandyShopButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             isCandyShopUIOpen(_);
         });
@@ -532,27 +532,27 @@ public partial class LobbyPage : App.Page
 
         Button gsBttn = bind.GameServiceButton;
         gsBttn.image.color = gsBttn.colors.normalColor;
-        Observable.Repeat(Observable.First(gsBttn.OnClickAsObservable())).Subscribe(_ =>
+        gsBttn.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             OnClick_GPGSBttn(_);
         });
 
-        Observable.Repeat(Observable.First(bind.LeaderboardButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.LeaderboardButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             OnClick_Leaderboard(_);
         });
 
-        Observable.Repeat(Observable.First(bind.AchivementButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.AchivementButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             OnClick_Achievement(_);
         });
 
-        Observable.Repeat(Observable.First(bind.MoreGames.OnClickAsObservable())).Subscribe(_ =>
+        bind.MoreGames.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             OnClick_MoreGames(_);
         });
 
-        Observable.Repeat(Observable.First(bind.ConfigButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.ConfigButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             isOptionUIOpen(_);
         });
@@ -590,7 +590,7 @@ public partial class LobbyPage : App.Page
             }
         };
 
-        Observable.Repeat(Observable.First(bind.AutoProductBttn.OnClickAsObservable())).Subscribe(_ =>
+        bind.AutoProductBttn.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             if (App.UserProperty.ProductLevelDic[eProductFirmType.AutoProductTime] > 0)
             {
@@ -621,7 +621,7 @@ public partial class LobbyPage : App.Page
             });
         };
 
-        Observable.Repeat(Observable.First(bind.AutoCompositeBttn.OnClickAsObservable())).Subscribe(_ =>
+        bind.AutoCompositeBttn.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             if (App.UserProperty.ProductLevelDic[eProductFirmType.AutoCompositeTime] > 0)
             {
@@ -633,12 +633,12 @@ public partial class LobbyPage : App.Page
             }
         });
 
-        Observable.Repeat(Observable.First(bind.QuestButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.QuestButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             isQuestUIOpen(_);
         });
 
-        Observable.Repeat(Observable.First(bind.ResearchButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.ResearchButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             isChampResearchMode(_);
         });
@@ -651,37 +651,37 @@ public partial class LobbyPage : App.Page
             popBackKeyForCleanStack();
         };
 
-        Observable.Repeat(Observable.First(bind.FirmingBackButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.FirmingBackButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             OnClick_BackButton(_);
         });
 
-        Observable.Repeat(Observable.First(bind.RewardsBackButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.RewardsBackButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             OnClick_RewardsBackButton(_);
         });
 
-        Observable.Repeat(Observable.First(bind.CandyBackButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.CandyBackButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             OnClick_PopupBackButton(_);
         });
 
-        Observable.Repeat(Observable.First(bind.FirmingZombieButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.FirmingZombieButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             isFirmingZombieUIOpen(_);
         });
 
-        Observable.Repeat(Observable.First(bind.FirmingBattleButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.FirmingBattleButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             isFirmingBattleUIOpen(_);
         });
 
-        Observable.Repeat(Observable.First(bind.FirmingProductButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.FirmingProductButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             isFirmingProductUIOpen(_);
         });
 
-        Observable.Repeat(Observable.First(bind.InventionButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.InventionButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             bind.SubResearchButtonParent.SetActive(false);
             // The panel opens only when the static flag is false. The flag starts true, so the
@@ -694,7 +694,7 @@ public partial class LobbyPage : App.Page
             }
         });
 
-        Observable.Repeat(Observable.First(bind.DispatchButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.DispatchButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             if (App.UserProperty.Tutorial < 101)
             {
@@ -705,28 +705,28 @@ public partial class LobbyPage : App.Page
             OnClick_ConfirmDispatch(_);
         });
 
-        Observable.Repeat(Observable.First(bind.DispatchBackButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.DispatchBackButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             OnClick_DispatchBackButton(_);
         });
 
-        Observable.Repeat(Observable.First(bind.ReportButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.ReportButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             bind.ReportUI.gameObject.SetActive(true);
             OpenDiaryPopup(_);
         });
 
-        Observable.Repeat(Observable.First(bind.VerScrollGuide.OnClickAsObservable())).Subscribe(_ =>
+        bind.VerScrollGuide.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             App.VerticalScroller.ScrollVertical(0);
         });
 
-        Observable.Repeat(Observable.First(bind.NoticeButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.NoticeButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             OnClick_NoticeButton(_);
         });
 
-        Observable.Repeat(Observable.First(bind.StandLineButton.OnClickAsObservable())).Subscribe(_ =>
+        bind.StandLineButton.OnClickAsObservable().First().Repeat().Subscribe(_ =>
         {
             App.VerticalScroller.ScrollVertical(472);
             OnClick_StandInLineButton(_);
