@@ -677,20 +677,20 @@ public partial class LobbyPage : App.Page
             .Repeat()
             .Subscribe(go => {
                 
-                var can = bind.DispatchUI.CandidZombie;
+                var candidates = bind.DispatchUI.CandidZombie;
 
-                var cost = bind.DispatchUI.CurrentSetMinute;
+                var minutes = bind.DispatchUI.CurrentSetMinute;
 
                 // With no candidates or a minute count of 0 or less, the click is ignored and the
                 // window stays open.
-                if (can.Count == 0 || cost <= 0)
+                if (candidates.Count == 0 || minutes <= 0)
                     return;
 
                 // The window closes, so its back-key entry goes too.
                 App.BackKeyExecute.Pop();
                 App.SetCameraFarClipRestore();
 
-                startDispatch(cost, can);
+                startDispatch(minutes, candidates);
 
                 firmingUIClear();
                 SetZombieEnableTouch();

@@ -700,26 +700,26 @@ public partial class LobbyPage : App.Page
 		{
 			// 10레벨 이후로 이전레벨과 다른 정보만 추출
 			int prevLevel = level - 1;
-			DispatchDB temp = App.GameData.DispatchDic[prevLevel];
+			DispatchDB prev = App.GameData.DispatchDic[prevLevel];
 			DispatchDB now = App.GameData.DispatchDic[level];
 			bool isFirst = true;
 			string ment = string.Empty;
 			// Puts a newline before every entry except the first.
-			Action startComma = new Action(() =>
+			Action addSeparator = new Action(() =>
 			{
 				if (isFirst)
 					isFirst = false;
 				else
 					ment += '\n';
 			});
-			if (temp.Minutes < now.Minutes)
+			if (prev.Minutes < now.Minutes)
 			{
-				startComma();
+				addSeparator();
 				ment += App.Lang.Word(8000011);
 			}
-			if (temp.AllowCount < now.AllowCount)
+			if (prev.AllowCount < now.AllowCount)
 			{
-				startComma();
+				addSeparator();
 				ment += App.Lang.Word(8000012);
 			}
 			// Text and visibility are set before the milestone checks. Milestones append and
@@ -731,21 +731,21 @@ public partial class LobbyPage : App.Page
 				addInfoObj.SetActive(true);
 			if (level == 35)
 			{
-				startComma();
+				addSeparator();
 				ment += string.Format(App.Lang.Word(8000007), App.Lang.Word(300070));
 				addInfoObj.SetActive(true);
 				addInfoTxt.text = ment;
 			}
 			if (level == 40)
 			{
-				startComma();
+				addSeparator();
 				ment += App.Lang.Word(8000005);
 				addInfoObj.SetActive(true);
 				addInfoTxt.text = ment;
 			}
 			if (level == 100)
 			{
-				startComma();
+				addSeparator();
 				ment += string.Format(App.Lang.Word(8000007), App.Lang.Word(300080));
 				addInfoObj.SetActive(true);
 				addInfoTxt.text = ment;

@@ -55,7 +55,7 @@ public partial class LobbyPage : App.Page
 
         // This one callback handles every outcome, success included (code 0). It must always run
         // once, because it undoes the blocker and the RequestWaitBackkey increment made above.
-        Action<int> fail = (eCode) =>
+        Action<int> onResult = (eCode) =>
         {
             var adEndTime = App.CurrentTime;
             App.LastSeenInterstitialADTime = adEndTime;
@@ -95,7 +95,7 @@ public partial class LobbyPage : App.Page
         // time is still stamped.
         if (App.UserProperty.AllowADBanner == false)
         {
-            fail(0);
+            onResult(0);
             return;
         }
 
@@ -103,18 +103,18 @@ public partial class LobbyPage : App.Page
         {
             // Code 2 has no branch of its own, so it falls to the generic error splash and sound
             // with no reward.
-            fail(2);
+            onResult(2);
             return;
         }
 
         if (Application.isEditor)
         {
             // In the editor the reward is always granted without an ad.
-            fail(0);
+            onResult(0);
             return;
         }
 
-        App.ADs.ShowRewardAD(fail);
+        App.ADs.ShowRewardAD(onResult);
     }
 
     private Broadcaster.MIC onAddMoney = new Broadcaster.MIC();
@@ -507,7 +507,7 @@ void showBuyCandyResultPopup(int candyCount, long goldCount, bool removeAD)
             bind.CandyShopUI.Item[0].BuyButton.enabled = false;
             bind.CandyShopUI.Item[0].BuyButton.image.color = Color.gray;
 
-            Action fun = () =>
+            Action onSuccess = () =>
             {
                 CommonResources.IsUnderBuffGold = true;
                 bind.BuffIconGold.gameObject.SetActive(true);
@@ -519,7 +519,7 @@ void showBuyCandyResultPopup(int candyCount, long goldCount, bool removeAD)
                 up.CoolTimeDic[eCoolTime.ADGoldBuff] = App.CurrentTime + App.GameData.CoolTimeADBuff[eCoolTime.ADGoldBuff];
                 checkButton(eCoolTime.ADGoldBuff, 0);
             };
-            requestRewardAD(eRewardAD.BuffGold,fun);
+            requestRewardAD(eRewardAD.BuffGold,onSuccess);
 
         });
         OnDisposed.SubscribeOnce(subA.Dispose);
@@ -529,7 +529,7 @@ void showBuyCandyResultPopup(int candyCount, long goldCount, bool removeAD)
         var subB = bind.CandyShopUI.Item[1].BuyButton.OnClickAsObservable().First().Repeat().Subscribe(can => {
             bind.CandyShopUI.Item[1].BuyButton.enabled = false;
             bind.CandyShopUI.Item[1].BuyButton.image.color = Color.gray;
-            Action fun = () =>
+            Action onSuccess = () =>
             {
                 CommonResources.IsUnderBuffAttack = true;
                 bind.BuffIconAttack.gameObject.SetActive(true);
@@ -540,7 +540,7 @@ void showBuyCandyResultPopup(int candyCount, long goldCount, bool removeAD)
 
             };
 
-            requestRewardAD(eRewardAD.BuffAtt, fun);
+            requestRewardAD(eRewardAD.BuffAtt, onSuccess);
         });
         OnDisposed.SubscribeOnce(subB.Dispose);
 
@@ -549,7 +549,7 @@ void showBuyCandyResultPopup(int candyCount, long goldCount, bool removeAD)
         var subC = bind.CandyShopUI.Item[2].BuyButton.OnClickAsObservable().First().Repeat().Subscribe(can => {
             bind.CandyShopUI.Item[2].BuyButton.enabled = false;
             bind.CandyShopUI.Item[2].BuyButton.image.color = Color.gray;
-            Action fun = () =>
+            Action onSuccess = () =>
             {
                 CommonResources.IsUnderBuffSpeed = true;
                 bind.BuffIconSpeed.gameObject.SetActive(true);
@@ -558,7 +558,7 @@ void showBuyCandyResultPopup(int candyCount, long goldCount, bool removeAD)
                 up.CoolTimeDic[eCoolTime.ADSpeedBuff] = App.CurrentTime + App.GameData.CoolTimeADBuff[eCoolTime.ADSpeedBuff];
                 checkButton(eCoolTime.ADSpeedBuff, 2);
             };
-            requestRewardAD(eRewardAD.BuffSpeed, fun);
+            requestRewardAD(eRewardAD.BuffSpeed, onSuccess);
         });
         OnDisposed.SubscribeOnce(subC.Dispose);
 
@@ -570,13 +570,13 @@ void showBuyCandyResultPopup(int candyCount, long goldCount, bool removeAD)
             bind.CandyShopUI.Item[3].BuyButton.enabled = false;
             bind.CandyShopUI.Item[3].BuyButton.image.color = Color.gray;
 
-            Action fun = () =>
+            Action onSuccess = () =>
             {
                 changeGem(candyADReward, true, true);
                 up.CoolTimeDic[eCoolTime.ADCandy] = App.CurrentTime + App.GameData.CoolTimeADBuff[eCoolTime.ADCandy];
                 checkButton(eCoolTime.ADCandy, 3);
             };
-            requestRewardAD(eRewardAD.GetCandy, fun);
+            requestRewardAD(eRewardAD.GetCandy, onSuccess);
         });
         OnDisposed.SubscribeOnce(subD.Dispose);
 

@@ -139,13 +139,11 @@ public class UICrossPromotion_MoreGame : MonoBehaviour, IMgPatchListner
         // Buttons are filled in dictionary enumeration order. With fewer entries, the remaining
         // buttons are left untouched, and extra entries are ignored.
         var _patch_enum = PatchList.GetEnumerator();
-        bool _b = false;
 
         for (int i = 0; i < GameButtons.Length; ++i)
         {
             //! DLC쪽에서 갯수가 부족하거나 등록된 갯수보다 많을 수 있기 때문에 검사한다.
-            _b = _patch_enum.MoveNext();
-            if (!_b)
+            if (!_patch_enum.MoveNext())
             {
                 return;
             }

@@ -36,20 +36,18 @@ public class VelrovoDoorResponse : MonoBehaviour
 
 		if (www.error == null)
 		{
-			int x;
+			int money;
 
-			if (!int.TryParse(www.text, out x))
+			if (!int.TryParse(www.text, out money))
 			{
 				OnReponseError();
 			}
-			else if (x <= 0)
+			else if (money <= 0)
 			{
 				OnResponseNotYet();
 			}
 			else
 			{
-				int money = x;
-
 				OnResponseReward(money);
 			}
 		}
