@@ -42,7 +42,7 @@ public partial class LobbyPage : App.Page {
 				}
 			} //IsMaxLevel
 
-			if (level > candyADReward) {
+			if (level > 100) {
 				itemInfo.TraitObj.gameObject.SetActive(true);
 				
 				//	1 ~ 10
@@ -105,11 +105,10 @@ public partial class LobbyPage : App.Page {
 			float nextAtkPower = gameData.ZombieDic[ID].LevelProperty[level + 1].AttackPower;
 			long diffAtkPower = (long)(nextAtkPower - curAtkPower);
 
-			// Above candyADReward, every level whose next value is a multiple of candyADReward
-			// shows a different message, for example levels 99, 199 and so on when the value is
-			// 100.
-			if (level > candyADReward && level <= 1000) {
-				if ((level + 1) % candyADReward != 0) {
+			// Above level 100, every level whose next level is a multiple of 100 shows a
+			// different message: levels 199, 299 and so on.
+			if (level > 100 && level <= 1000) {
+				if ((level + 1) % 100 != 0) {
 					itemInfo.LevelUpValue.text = string.Format(App.Lang.Word(100011), App.Lang.Unit(diffAtkPower));
 				}
 				else {
@@ -119,7 +118,7 @@ public partial class LobbyPage : App.Page {
 			}
 			else {
 				int nextAtkCount = gameData.ZombieDic[ID].LevelProperty[level + 1].AttackCount;
-				if (level == candyADReward) {
+				if (level == 100) {
 					itemInfo.LevelUpValue.text = string.Format(App.Lang.Word(100013),
 						App.Lang.Unit(diffAtkPower));
 				}
@@ -138,7 +137,7 @@ public partial class LobbyPage : App.Page {
 			}
 		}
 
-		if (level > candyADReward) {
+		if (level > 100) {
 			var traitData = up.ZombieTraitDic[ID];
 			int traitType = (int)traitData;
 			itemInfo.TraitName.text = App.Lang.Word(traitType);
@@ -184,7 +183,7 @@ public partial class LobbyPage : App.Page {
 				lastHeight = newPos.y;
 			}
 
-			if (level > candyADReward) {
+			if (level > 100) {
 				itemInfo.TraitObj.gameObject.SetActive(true);
 				totalSize = height + itemTraitRecTr.rect.height;
 			} else {
