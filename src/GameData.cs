@@ -280,7 +280,7 @@ public class GameData
         var result = new Dictionary<K, V>();
         foreach (var row in rows)
         {
-            object key = typeof(K).IsEnum ? Enum.Parse(typeof(K), row.Key) : (object)int.Parse(row.Key);
+            object key = typeof(K).IsEnum ? Enum.Parse(typeof(K), row.Key) : int.Parse(row.Key);
             result.Add((K)key, row.Value);
         }
         return result;

@@ -147,7 +147,6 @@ public partial class LobbyPage : App.Page
 	private void initializeResearchBattleUI()
 	{
 		UIFirmingBattleItem[] items = bind.FirmingBattleUI.Item;
-		GameData gameData = App.GameData;
 		for (int i = 0; i < items.Length; i++)
 		{
 			UIFirmingBattleItem item = items[i];
@@ -178,7 +177,6 @@ public partial class LobbyPage : App.Page
 	private void battleLevelUpButtonRefresh()
 	{
 		UIFirmingBattleItem[] items = bind.FirmingBattleUI.Item;
-		GameData gameData = App.GameData;
 		for (int i = 0; i < items.Length; i++)
 		{
 			UIFirmingBattleItem item = items[i];

@@ -270,7 +270,6 @@ public partial class LobbyPage : App.Page
         this.bind.NoticeRewardAchieve.SetActive(false);
 
         UIAchievementItem[] ui = this.bind.AchieveUI.Item;
-        GameData gd = this.App.GameData;
 
         for (int i = 0; i < ui.Length; i++)
         {

@@ -86,7 +86,7 @@ public partial class LobbyPage : App.Page
                 App.ShowSplash(App.Lang.Word(401001));
                 App.Sound.Fx.Play(eSFXType.UI, "UI_Error", 0f);
             }
-            global::App.Instance.Sound.Bgm.Resume(0.1f);
+            App.Instance.Sound.Bgm.Resume(0.1f);
             App.Blocker.SetActive(false);
             App.RequestWaitBackkey--;
         };
@@ -281,8 +281,7 @@ public partial class LobbyPage : App.Page
         buyCandyItems["com.solvovo.removeads.price10000"].Deco.SetActive(true);
         buyCandyItems["com.solvovo.removeads.price30000"].Deco.SetActive(true);
 
-        Action applyWord2 = () => controlOrderProduct();
-        var sub2 = App.OnChangeLang.Subscribe((lang) => applyWord2());
+        var sub2 = App.OnChangeLang.Subscribe((lang) => controlOrderProduct());
         controlOrderProduct();
         OnDisposed.SubscribeOnce(sub2);
 

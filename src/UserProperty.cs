@@ -358,7 +358,7 @@ public class UserProperty
         foreach (var pair in saved)
         {
             long number = long.Parse(pair.Key);
-            object key = typeof(K).IsEnum ? Enum.ToObject(typeof(K), number) : (object)(int)number;
+            object key = typeof(K).IsEnum ? Enum.ToObject(typeof(K), number) : (int)number;
             if (dic.ContainsKey((K)key))
                 dic[(K)key] = fromLong(pair.Value);
         }

@@ -28,7 +28,7 @@ public class ZombieStateLobby_Create : FSMState {
 	// ------------------------------------------------------------------
 	public ZombieStateLobby_Create(Zombie _owner) {
 		this.owner = _owner;
-		zom = (Zombie)_owner;
+		zom = _owner;
 	}
 	// ------------------------------------------------------------------
 	public override void Enter() {
