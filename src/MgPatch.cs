@@ -20,24 +20,20 @@ public class MgPatch : Dictionary<string, MgPatchData>
 				(int)RuntimePlatform.IPhonePlayer,
 				new Dictionary<int, string>
 				{
-					{ 1, "IOS_ALLOW_CONTRY_CODE" },
-					{ 2, "IOS_DENY_CONTRY_CODE" },
-					{ 3, "iOS_APPID" },
-					{
-						4 // store url
-						,
-						"http://itunes.apple.com/app/id{0}?mt=8"
-					}
+					{ (int)EJsonKeyType.ALLOW_COUNTRIES, "IOS_ALLOW_CONTRY_CODE" },
+					{ (int)EJsonKeyType.DENY_COUNTRIES, "IOS_DENY_CONTRY_CODE" },
+					{ (int)EJsonKeyType.UNIQUE_ID, "iOS_APPID" },
+					{ (int)EJsonKeyType.STORE_URL, "http://itunes.apple.com/app/id{0}?mt=8" }
 				}
 			},
 			{
 				(int)RuntimePlatform.Android,
 				new Dictionary<int, string>
 				{
-					{ 1, "AOS_ALLOW_CONTRY_CODE" },
-					{ 2, "AOS_DENY_CONTRY_CODE" },
-					{ 3, "AOS_PACKAGE" },
-					{ 4, "market://details?id={0}" }
+					{ (int)EJsonKeyType.ALLOW_COUNTRIES, "AOS_ALLOW_CONTRY_CODE" },
+					{ (int)EJsonKeyType.DENY_COUNTRIES, "AOS_DENY_CONTRY_CODE" },
+					{ (int)EJsonKeyType.UNIQUE_ID, "AOS_PACKAGE" },
+					{ (int)EJsonKeyType.STORE_URL, "market://details?id={0}" }
 				}
 			}
 		};
@@ -211,7 +207,7 @@ public class MgPatch : Dictionary<string, MgPatchData>
 			strKey = pair.Key;
 			patchData = pair.Value;
 			launchIntent = pm.Call<AndroidJavaObject>("getLaunchIntentForPackage", strKey);
-			patchData.SetInstalled(!(launchIntent == null));
+			patchData.SetInstalled(launchIntent != null);
 			if (launchIntent != null)
 			{
 				launchIntent.Dispose();
