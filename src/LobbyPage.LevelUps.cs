@@ -212,30 +212,30 @@ public partial class LobbyPage : App.Page
 		GameData gameData = App.GameData;
 		int level = up.BattleLevelDic[b.Itemtype];
 		long cost = getBattleLevelUpCost(b.Itemtype, level);
-		float item = 0;
-		float nextItem = 0;
-		bool maxCount = false;
+		float itemValue = 0;
+		float nextItemValue = 0;
+		bool isMaxLevel = false;
 		if (b.Itemtype == eBattleFirmType.AttackPowerGold || b.Itemtype == eBattleFirmType.CriticalChanceGold ||
 			b.Itemtype == eBattleFirmType.CriticalRatioGold || b.Itemtype == eBattleFirmType.AddGoldGold)
 		{
 			// Max level means level is the last index of the table. With 10 entries, level 9 is
-			// max and nextItem stays 0.
-			maxCount = (level + 1 == gameData.BattleFactorDic.Count);
-			item = (b.Itemtype == eBattleFirmType.AttackPowerGold ? gameData.BattleFactorDic[level].AddAttackPowerRatio :
+			// max and nextItemValue stays 0.
+			isMaxLevel = (level + 1 == gameData.BattleFactorDic.Count);
+			itemValue = (b.Itemtype == eBattleFirmType.AttackPowerGold ? gameData.BattleFactorDic[level].AddAttackPowerRatio :
 				b.Itemtype == eBattleFirmType.CriticalChanceGold ? gameData.BattleFactorDic[level].CriticalChance :
 				b.Itemtype == eBattleFirmType.CriticalRatioGold ? gameData.BattleFactorDic[level].CriticalRatio : gameData.BattleFactorDic[level].AddMoney);
-			nextItem = (maxCount ? 0 : b.Itemtype == eBattleFirmType.AttackPowerGold ? gameData.BattleFactorDic[level + 1].AddAttackPowerRatio :
+			nextItemValue = (isMaxLevel ? 0 : b.Itemtype == eBattleFirmType.AttackPowerGold ? gameData.BattleFactorDic[level + 1].AddAttackPowerRatio :
 				b.Itemtype == eBattleFirmType.CriticalChanceGold ? gameData.BattleFactorDic[level + 1].CriticalChance :
 				b.Itemtype == eBattleFirmType.CriticalRatioGold ? gameData.BattleFactorDic[level + 1].CriticalRatio : gameData.BattleFactorDic[level + 1].AddMoney);
 		}
 		else if(b.Itemtype == eBattleFirmType.AttackPowerGem || b.Itemtype == eBattleFirmType.CriticalChanceGem||
 			b.Itemtype == eBattleFirmType.CriticalRatioGem || b.Itemtype == eBattleFirmType.AddGoldGem)
 		{
-			maxCount = (level + 1 == gameData.BattleFactorGemDic.Count);
-			item = (b.Itemtype == eBattleFirmType.AttackPowerGem ? gameData.BattleFactorGemDic[level].AddAttackPowerRatio :
+			isMaxLevel = (level + 1 == gameData.BattleFactorGemDic.Count);
+			itemValue = (b.Itemtype == eBattleFirmType.AttackPowerGem ? gameData.BattleFactorGemDic[level].AddAttackPowerRatio :
 				b.Itemtype == eBattleFirmType.CriticalChanceGem ? gameData.BattleFactorGemDic[level].CriticalChance :
 				b.Itemtype == eBattleFirmType.CriticalRatioGem ? gameData.BattleFactorGemDic[level].CriticalRatio : gameData.BattleFactorGemDic[level].AddMoney);
-			nextItem = (maxCount ? 0 : b.Itemtype == eBattleFirmType.AttackPowerGem ? gameData.BattleFactorGemDic[level + 1].AddAttackPowerRatio :
+			nextItemValue = (isMaxLevel ? 0 : b.Itemtype == eBattleFirmType.AttackPowerGem ? gameData.BattleFactorGemDic[level + 1].AddAttackPowerRatio :
 				b.Itemtype == eBattleFirmType.CriticalChanceGem ? gameData.BattleFactorGemDic[level + 1].CriticalChance :
 				b.Itemtype == eBattleFirmType.CriticalRatioGem ? gameData.BattleFactorGemDic[level + 1].CriticalRatio : gameData.BattleFactorGemDic[level + 1].AddMoney);
 		}
@@ -246,36 +246,36 @@ public partial class LobbyPage : App.Page
 				b.gameObject.SetActive(true);
 			else
 				b.gameObject.SetActive(false);
-			maxCount = (level + 1 == gameData.AutoAttackTimeDic.Count);
-			item = gameData.AutoAttackTimeDic[level].ReduceRatio;
-			nextItem = (maxCount ? 0 : gameData.AutoAttackTimeDic[level + 1].ReduceRatio);
+			isMaxLevel = (level + 1 == gameData.AutoAttackTimeDic.Count);
+			itemValue = gameData.AutoAttackTimeDic[level].ReduceRatio;
+			nextItemValue = (isMaxLevel ? 0 : gameData.AutoAttackTimeDic[level + 1].ReduceRatio);
 		}
 	
 		b.Level.text = level.ToString();
 		if (b.Itemtype == eBattleFirmType.CriticalChanceGold || b.Itemtype == eBattleFirmType.CriticalChanceGem ||
 			b.Itemtype == eBattleFirmType.CriticalRatioGold || b.Itemtype == eBattleFirmType.CriticalRatioGem)
-			b.ItemValue.text = string.Format("{0} %", item);
+			b.ItemValue.text = string.Format("{0} %", itemValue);
 		else if (b.Itemtype == eBattleFirmType.ReduceAutoAttackGem)
-			b.ItemValue.text = string.Format("- {0} %", item);
+			b.ItemValue.text = string.Format("- {0} %", itemValue);
 		else
-			b.ItemValue.text = string.Format("+ {0} %", item);
-		b.IsMaxLevel = maxCount;
-		if (!maxCount)
+			b.ItemValue.text = string.Format("+ {0} %", itemValue);
+		b.IsMaxLevel = isMaxLevel;
+		if (!isMaxLevel)
 		{
 			b.MaxLevelMask.SetActive(false);
 			b.LevelUpCost.text = string.Format("{0:###,#}",App.Lang.Gold(cost, true));
 			// This is the fallback format, which each type replaces with its localized template.
-			var nextValue = (nextItem - item).ToString("##0.#");
+			var nextValue = (nextItemValue - itemValue).ToString("##0.#");
 			if (b.Itemtype == eBattleFirmType.AttackPowerGold || b.Itemtype == eBattleFirmType.AttackPowerGem)
-				nextValue = string.Format(App.Lang.Word(200012),(nextItem - item).ToString("##"));
+				nextValue = string.Format(App.Lang.Word(200012),(nextItemValue - itemValue).ToString("##"));
 			else if (b.Itemtype == eBattleFirmType.CriticalChanceGold || b.Itemtype == eBattleFirmType.CriticalChanceGem)
-				nextValue = string.Format(App.Lang.Word(200022),(nextItem - item).ToString("##0.##"));
+				nextValue = string.Format(App.Lang.Word(200022),(nextItemValue - itemValue).ToString("##0.##"));
 			else if (b.Itemtype == eBattleFirmType.CriticalRatioGold || b.Itemtype == eBattleFirmType.CriticalRatioGem)
-				nextValue = string.Format(App.Lang.Word(200032),(nextItem - item).ToString("##.##"));
+				nextValue = string.Format(App.Lang.Word(200032),(nextItemValue - itemValue).ToString("##.##"));
 			else if (b.Itemtype == eBattleFirmType.AddGoldGold || b.Itemtype == eBattleFirmType.AddGoldGem)
-				nextValue = string.Format(App.Lang.Word(200042),(nextItem - item).ToString("##.##"));
+				nextValue = string.Format(App.Lang.Word(200042),(nextItemValue - itemValue).ToString("##.##"));
 			else if (b.Itemtype == eBattleFirmType.ReduceAutoAttackGem)
-				nextValue = string.Format(App.Lang.Word(200092),(nextItem - item).ToString("##.##"));
+				nextValue = string.Format(App.Lang.Word(200092),(nextItemValue - itemValue).ToString("##.##"));
 			b.LevelUpValue.text = nextValue;
 		}
 		else
