@@ -196,7 +196,7 @@ public partial class LobbyPage : App.Page
 		copyRows(template, listParent, App.GameData.InventionDic.Keys.ToList(), (item, type) =>
 		{
 			item.Type = type;
-			inventionSellBttnDic.Add(item.LevelUpBttn, item);
+			inventionLevelUpBttnDic.Add(item.LevelUpBttn, item);
 
 			IDisposable bttnDisposable = item.LevelUpBttn.OnClickAsObservable().Subscribe(_ =>
 			{
@@ -231,7 +231,7 @@ public partial class LobbyPage : App.Page
 		GameData gameData = App.GameData;
 		int cost = gameData.InventionPickGemCost;
 		bool allMax = true;
-		foreach (KeyValuePair<Button, UIInventionItem> pair in inventionSellBttnDic)
+		foreach (KeyValuePair<Button, UIInventionItem> pair in inventionLevelUpBttnDic)
 		{
 			Button bttn = pair.Key;
 			UIInventionItem item = pair.Value;

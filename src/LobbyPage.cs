@@ -22,7 +22,7 @@ public partial class LobbyPage : App.Page
     private bool isDispatchWindowOpen;
     private Transform LobbyPoolParent;
     private Dictionary<string, UICandyShopItem> buyCandyItems = new Dictionary<string, UICandyShopItem>();
-    private Dictionary<Button, UIInventionItem> inventionSellBttnDic = new Dictionary<Button, UIInventionItem>();
+    private Dictionary<Button, UIInventionItem> inventionLevelUpBttnDic = new Dictionary<Button, UIInventionItem>();
     private SceneAsset<Scene_Lobby> mainAsset = new SceneAsset<Scene_Lobby>("Scene_Lobby");
     private Dictionary<Button, int> stageBttnDic = new Dictionary<Button, int>();
     private Dictionary<Button, GameObject> stageBttnLockIconDic = new Dictionary<Button, GameObject>();
